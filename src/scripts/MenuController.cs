@@ -782,7 +782,7 @@ public class MenuController : MonoBehaviour
 			gameObject6.transform.localScale = Vector3.one * 0.5f;
 			gameObject6.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(-10, 10));
 		}
-		_AC.playMusic(_AC.titleTheme, 1f, loop: true);
+		_AC.playMusic(_AC.titleTheme, 1f, lockTime: true);
 		_GC.mainMenuActive = true;
 		mainMenuAnim = GameObject.Find("GameMenu").GetComponent<Animator>();
 	}
