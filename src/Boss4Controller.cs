@@ -325,7 +325,7 @@ public class Boss4Controller : MonoBehaviour {
                     if(i == 30) {
                         GameObject[] projectiles = GameObject.FindGameObjectsWithTag("Projectile");
                         foreach(GameObject g in projectiles) {
-                            g.GetComponent<DumbProjectileController>().StartCoroutine("killProjectile");
+                            g.GetComponent<DumbProjectileController>().killProjectile(g.transform.position);
                         }
                     }
                     transform.position = transform.position - (transform.position - spawnPosition)/20f;

@@ -256,8 +256,9 @@ namespace UnityEngine
             if (obj is GameObject g)
             {
                 foreach (Transform child in g.transform.children.ToList()) destroyNow(child.gameObject);
-                foreach (Component c in g.components.ToList()) destroyNow(c);
+                foreach (Component c in g.components.Where(c => !(c is Transform)).ToList()) destroyNow(c);
                 g.transform.SetParent(null, false);
+                g.transform.destroyed = true;
                 objects.Remove(g);
             }
             else if (obj is Component c)
@@ -267,7 +268,7 @@ namespace UnityEngine
                     coroutines.RemoveAll(co => co.owner == b);
                     if (b.awoken) send(b, "OnDestroy");
                 }
-                if (!(c is Transform)) c.gameObject.components.Remove(c);
+                c.gameObject.components.Remove(c);
             }
             obj.destroyed = true;
         }
