@@ -65,12 +65,12 @@ public abstract class GameTest : IDisposable
         }
     }
 
-    /// <summary>Loads Init and runs until the main menu takes keys.</summary>
+    /// <summary>Loads Init and runs until the main menu takes keys and its fade-in is over.</summary>
     protected void boot()
     {
         SceneManager.LoadSceneAsync("Init", LoadSceneMode.Additive);
         runUntil(() => _GC.instance && _GC.instance.mainMenuActive);
-        run(5);
+        run(60);
     }
 
     /// <summary>Boots, then loads that level as the menu does, and runs until it is in play.</summary>

@@ -607,9 +607,9 @@ public class _GC : MonoBehaviour
 	{
 		if (inputTime == 0)
 			return "N/A";
-		string hours				=	inputTime > 3600 ? Mathf.Floor (inputTime / 3600).ToString () + ":"			: string.Empty;
-		string minutes 				=	inputTime > 60	 ? Mathf.Floor (inputTime % 3600 / 60).ToString () + ":" 	: string.Empty;
-		string seconds				=	inputTime > 3600 ? (inputTime % 60).ToString ("F2") 				 		: (inputTime % 60).ToString ("F3");
+		string hours				=	inputTime >= 3600 ? Mathf.Floor (inputTime / 3600).ToString () + ":"			: string.Empty;
+		string minutes 				=	inputTime >= 60	 ? Mathf.Floor (inputTime % 3600 / 60).ToString () + ":" 	: string.Empty;
+		string seconds				=	inputTime >= 3600 ? (inputTime % 60).ToString ("F2") 				 		: (inputTime % 60).ToString ("F3");
 
 		if (hours != string.Empty && minutes.Length == 2)	minutes = "0" + minutes;
 		if (minutes.Length == 2)		minutes 	= "0" + minutes;
