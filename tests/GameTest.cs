@@ -73,6 +73,14 @@ public abstract class GameTest : IDisposable
         run(60);
     }
 
+    /// <summary>Quits and starts the game again on the same data folder.</summary>
+    protected void restart()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = dataPath;
+        Scenes.register();
+    }
+
     /// <summary>Boots, then loads that level as the menu does, and runs until it is in play.</summary>
     protected void startLevel(int index)
     {

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.KeyCode;
 
-/// <summary>What the menu and mode tests share: reopening the menu, rebooting, the highlighted tile.</summary>
+/// <summary>What the menu and mode tests share: reopening the menu, the highlighted tile.</summary>
 public abstract class MenuTest : GameTest
 {
     /// <summary>Sets the save as the player left it, then reopens the menu as the game does.</summary>
@@ -19,15 +19,6 @@ public abstract class MenuTest : GameTest
         gc.StartCoroutine("loadSceneByString", "MainMenu");
         runUntil(() => Object.FindObjectOfType<MenuController>() != old);
         run(10);
-    }
-
-    /// <summary>Boots again on the same data folder, as a restarted game.</summary>
-    protected void reboot()
-    {
-        Engine.Reset();
-        Application.persistentDataPath = dataPath;
-        Scenes.register();
-        boot();
     }
 
     /// <summary>The highlighted level tile: -1 is the speedrun tile.</summary>
@@ -59,13 +50,15 @@ public class MenuTests : MenuTest
 
         stats.MaxLevel = 7;
         gc.playerStatsManager.UpdateStats();
-        reboot();
+        restart();
+        boot();
         Assert.Equal(7, stats.MaxLevel);
 
         // an unreadable save with no cloud copy: a new one
         File.WriteAllText(Path.Combine(dataPath, "playerStats.dat"), "not a save");
         Directory.Delete(Path.Combine(dataPath, "steam"), true);
-        reboot();
+        restart();
+        boot();
         Assert.Equal(0, stats.MaxLevel);
         Assert.Equal("v1.06", stats.VersionNumber);
     }
@@ -178,7 +171,8 @@ public class MenuTests : MenuTest
         Assert.True(Screen.fullScreen);
         Assert.Contains("Opening http://community.example/invite", log);
 
-        reboot();
+        restart();
+        boot();
         Assert.True(gc.colorBlindMode && gc.ghostModeEnabled && !gc.rotationCounterDegrees);
         Assert.Equal(1, PlayerPrefs.GetInt("Language_Select"));
         Assert.Equal(1, GameObject.Find("MenuLanguage").GetComponent<Animator>().GetInteger("LanguageChoice"));

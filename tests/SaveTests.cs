@@ -16,13 +16,6 @@ public class SaveTests : GameTest
     PlayerStatsManager manager { get { return gc.playerStatsManager; } }
     bool unlocked(Key key) { return _ACH.instance.AchievementList[key].Unlocked; }
 
-    /// <summary>Quits and starts the game again on the same data folder.</summary>
-    void restart()
-    {
-        Engine.Reset();
-        Scenes.register();
-    }
-
     /// <summary>Runs, jumps over level 0's red block and on into the goal (well under the platinum time).</summary>
     void winLevelZeroFast()
     {

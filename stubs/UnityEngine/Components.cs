@@ -15,15 +15,12 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Vector2 mainTextureScale = Vector2.one;
-        public Material() { }
-        public Material(Material source) { name = source.name; color = source.color; }
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
         public Material material;
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] sharedMaterials { get { return new[] { material }; } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
