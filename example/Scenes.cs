@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static class Scenes
 {
-    public const int LevelLayer = 0, PlayerLayer = 8, LevelCount = 113;
+    public const int LevelLayer = 0, PlayerLayer = 8, ShotLayer = 9, LevelCount = 113;
     public const string Version = "v1.06";
 
     // _IN's mapping: one column per input, one row per key array (KeyCode.None where there is no alternative)
@@ -103,7 +103,7 @@ public static class Scenes
             GameObject player = Make("PlayerObject", typeof(PlayerController), typeof(BoxCollider2D), typeof(Animator));
             player.tag = "Player";
             player.layer = PlayerLayer;
-            player.GetComponent<PlayerController>().collisionMask = 1 << LevelLayer;
+            player.GetComponent<PlayerController>().collisionMask = (1 << LevelLayer) | (1 << ShotLayer);   // the shots' own mask holds only blocks
             Child(Child(player.transform, "SpriteHolder").transform, "PlayerSprite", typeof(SpriteRenderer));
             return player;
         });

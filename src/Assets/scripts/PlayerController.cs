@@ -21,7 +21,7 @@ public class PlayerController : MonoBehaviour
     [HideInInspector]
     public Vector3 beamVelocity;        //the beam's push, set by BeamController
     [HideInInspector]
-    public bool playerAirborne;
+    public bool playerAirborne = true;  //until it is first found standing
 
     private _AC _AC;
     private _GC _GC;
