@@ -173,4 +173,76 @@ public class BossTests : GameTest
         Assert.Equal("1", steamAchievement("TRIUMPH"));
         Assert.Equal(new Vector3(100, 100, 0), GameObject.Find("leftBlackWall").transform.position);
     }
+
+    [Fact]
+    public void boss3TurretsFireHomingShotsAJumpHitsItsMatchingBottomAndItDies()
+    {
+        addToLevel(74, () =>
+        {
+            Boss3Controller boss = body<Boss3Controller>(4);  // low enough for a jump to reach
+            boss.gameObject.layer = ShotLayer;                 // met by the player, passed through by the shots
+            boss.topColor = Boss3Controller.EnemyColor.red;
+            boss.rightColor = Boss3Controller.EnemyColor.blue;
+            boss.bottomColor = Boss3Controller.EnemyColor.green;  // the player's top after a jump
+            boss.leftColor = Boss3Controller.EnemyColor.yellow;
+            boss.redSprite = boss.blueSprite = boss.yellowSprite = boss.greenSprite = prefab("bossSide", typeof(SpriteRenderer));
+            Child(boss.transform, "bossBlackSquare", typeof(SpriteRenderer));
+            boss.bossHitParticles = prefab("bossHitParticles", typeof(MeshRenderer));
+            boss.bossChargeParticles = prefab("bossChargeParticles");
+            boss.bossDefeatParticles = defeatParticles();
+            boss.goalShine = prefab("goalShine");
+            GameObject shot = Engine.Prefab(() =>
+            {
+                GameObject s = Make("Shot", typeof(ProjectileController));
+                Child(s.transform, "ShotSprite", typeof(ParticleSystem), typeof(MeshRenderer));
+                GameObject hit = Child(s.transform, "ShotCollider", typeof(CircleCollider2D));
+                hit.tag = "Projectile";
+                hit.layer = ShotLayer;
+                ProjectileController p = s.GetComponent<ProjectileController>();
+                p.maxSpeed = 0.2f;
+                p.accelleration = 0.02f;
+                p.collisionMask = 1 << LevelLayer;
+                p.projectileExplosion = prefab("Explosion", typeof(ParticleSystem), typeof(MeshRenderer));
+                return s;
+            });
+            GameObject[] turrets = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                TurretController t = Child(boss.transform, "turret" + i, typeof(TurretController), typeof(Animator)).GetComponent<TurretController>();
+                t.transform.position = new Vector3(i == 2 ? 0 : 8 * i - 4, i == 2 ? 7 : 4, 0);   // left, right, top
+                t.projectileObject = shot;
+                t.fireInterval = 10;
+                turrets[i] = t.gameObject;
+            }
+            boss.turretLeft = turrets[0]; boss.turretRight = turrets[1]; boss.turretTop = turrets[2];
+        });
+        startLevel(74);
+        Boss3Controller boss = UnityEngine.Object.FindObjectOfType<Boss3Controller>();
+        run(180);                                              // it has come alive above the player
+        press(KeyCode.Space, 0);
+        runUntil(() => boss.bottomColor == Boss3Controller.EnemyColor.black, 40);   // green top meets green bottom
+        Assert.False(GameObject.Find("shieldTriangle_Bottom").GetComponent<SpriteRenderer>().enabled);
+        Assert.True(level.gameActive);
+
+        // it chases, rises and its three turrets each fire a shot that homes in on the player
+        ProjectileController[] shots = null;
+        runUntil(() => (shots = UnityEngine.Object.FindObjectsOfType<ProjectileController>()).Length == 3, 300);
+        float[] before = Array.ConvertAll(shots, s => Vector3.Distance(s.transform.position, player.transform.position));
+        run(8);
+        for (int i = 0; i < 3; i++)
+            Assert.True(Vector3.Distance(shots[i].transform.position, player.transform.position) < before[i]);
+
+        boss.bossHit("top");                                   // a hit clears the shots
+        Assert.All(shots, s => Assert.False(s.GetComponentInChildren<CircleCollider2D>().enabled));
+        foreach (string side in new[] { "left", "right" })
+        {
+            run(40);
+            boss.bossHit(side);
+        }
+        Transform goal = GameObject.Find("PlayerGoal").transform;
+        runUntil(() => goal.position == new Vector3(0, 3.5f, 0), 600);
+        Assert.Equal("1", steamAchievement("SNIPED"));
+        Assert.True(level.gameActive);
+        Assert.Equal(40, boss.turretTop.transform.position.y);
+    }
 }

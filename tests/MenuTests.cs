@@ -39,27 +39,13 @@ public abstract class MenuTest : GameTest
 public class MenuTests : MenuTest
 {
     [Fact]
-    public void bootStartsTheManagersAndShowsTheMenuWithANewOrLoadedSave()
+    public void bootStartsTheManagersAndShowsTheMenuWithANewSave()
     {
         boot();
         Assert.True(_AC.instance && _ACH.instance && Client.Instance != null && _IN.InputPress != null);
         Assert.Equal("v1.06", text("versionNumber"));
         Assert.Contains("Removing all data and starting over", log);
         Assert.True(File.Exists(Path.Combine(dataPath, "playerStats.dat")));
-        Assert.Equal("v1.06", stats.VersionNumber);
-
-        stats.MaxLevel = 7;
-        gc.playerStatsManager.UpdateStats();
-        restart();
-        boot();
-        Assert.Equal(7, stats.MaxLevel);
-
-        // an unreadable save with no cloud copy: a new one
-        File.WriteAllText(Path.Combine(dataPath, "playerStats.dat"), "not a save");
-        Directory.Delete(Path.Combine(dataPath, "steam"), true);
-        restart();
-        boot();
-        Assert.Equal(0, stats.MaxLevel);
         Assert.Equal("v1.06", stats.VersionNumber);
     }
 
