@@ -58,10 +58,8 @@ namespace UnityEngine
         /// <summary>Makes a prefab: an asset that is not in a scene, not found and not updated, only instantiated.</summary>
         public static GameObject Prefab(Func<GameObject> build)
         {
-            builds.Push(new Build { asset = true });
-            GameObject prefab;
-            try { prefab = build(); }
-            finally { foreach (GameObject g in builds.Pop().made) g.isAsset = true; }
+            GameObject prefab = null;
+            built(() => prefab = build(), null, true);
             return prefab;
         }
 
@@ -165,24 +163,25 @@ namespace UnityEngine
             foreach (Transform child in g.transform.children.ToList()) awakeTree(child.gameObject);
         }
 
-        static List<GameObject> built(Action make, Scene scene)
+        // Runs make; the objects it makes get Awake once it is done, or become assets, or join an outer build.
+        static void built(Action make, Scene scene, bool asset = false)
         {
-            Build b = new Build { scene = scene };
-            if (builds.Count > 0 && builds.Peek().asset) b.asset = true;
+            Build b = new Build { scene = scene, asset = asset || builds.Count > 0 && builds.Peek().asset };
             builds.Push(b);
             try { make(); }
             finally { builds.Pop(); }
+            Build outer = builds.Count > 0 ? builds.Peek() : null;
             foreach (GameObject g in b.made)
             {
-                if (b.asset) { g.isAsset = true; continue; }
-                if (builds.Count > 0) builds.Peek().made.Add(g);
-                if (g.transform.parent == null) g.homeScene = builds.Count > 0 ? builds.Peek().scene ?? scene : scene;
+                g.isAsset = b.asset;
+                if (b.asset) continue;
+                outer?.made.Add(g);
+                if (g.transform.parent == null) g.homeScene = outer?.scene ?? scene;
             }
-            if (b.asset || builds.Count > 0) return b.made;
+            if (b.asset || outer != null) return;
             foreach (GameObject g in b.made) g.awoken = true;
             foreach (GameObject g in b.made)
                 if (g.activeInHierarchy) foreach (Component c in g.components.ToList()) awake(c);
-            return b.made;
         }
 
         internal static Object instantiate(Object original, Vector3? position, Quaternion? rotation, Transform parent)
