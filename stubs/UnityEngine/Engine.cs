@@ -45,7 +45,7 @@ namespace UnityEngine
         static Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
         internal static List<Scene> loadedScenes = new List<Scene>();
         internal static Scene activeScene;
-        internal static Scene dontDestroyScene = new Scene { name = "DontDestroyOnLoad", isLoaded = true };
+        internal static Scene dontDestroyScene = new Scene { name = "DontDestroyOnLoad" };
         internal static float levelLoadTime;
         static bool afterFixed;
 
@@ -331,7 +331,7 @@ namespace UnityEngine
                 return null;
             }
             if (mode == LoadSceneMode.Single) foreach (Scene s in loadedScenes.ToList()) unloadScene(s.name);
-            Scene scene = new Scene { name = name, isLoaded = true };
+            Scene scene = new Scene { name = name };
             loadedScenes.Add(scene);
             if (activeScene == null) activeScene = scene;
             levelLoadTime = Time.time;
@@ -344,7 +344,6 @@ namespace UnityEngine
             Scene scene = loadedScenes.FirstOrDefault(s => s.name == name);
             if (scene == null) { Debug.LogError("Scene to unload is invalid"); return null; }
             loadedScenes.Remove(scene);
-            scene.isLoaded = false;
             foreach (GameObject g in liveObjects().Where(g => g.scene == scene && g.transform.parent == null).ToList()) destroyNow(g);
             return new AsyncOperation();
         }
@@ -358,7 +357,6 @@ namespace UnityEngine.SceneManagement
     public class Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get; internal set; }
     }
 
     public static class SceneManager
