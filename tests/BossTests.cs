@@ -7,7 +7,6 @@ using static Scenes;
 
 public class BossTests : GameTest
 {
-    static GameObject prefab(string name, params Type[] types) { return Engine.Prefab(() => Make(name, types)); }
 
     static GameObject defeatParticles()
     {

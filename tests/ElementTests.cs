@@ -12,7 +12,6 @@ public class ElementTests : GameTest
 {
 
     static bool unlocked(Ach key) { return _ACH.instance.AchievementList[key].Unlocked; }
-    static GameObject asset(string name, params Type[] types) { return Engine.Prefab(() => Scenes.Make(name, types)); }
     static GameObject at(GameObject g, float x, float y) { g.transform.position = new Vector3(x, y, 0); return g; }
     static T make<T>(string name, float x, float y, params Type[] more) where T : Component
     {
@@ -39,10 +38,10 @@ public class ElementTests : GameTest
         e.collisionMask = 1 << Scenes.LevelLayer;
         e.enemySpeed = e.gravity = 0;
         e.topColor = e.rightColor = e.bottomColor = e.leftColor = Side.black;
-        GameObject sprite = asset("enemySide", typeof(SpriteRenderer));
+        GameObject sprite = prefab("enemySide", typeof(SpriteRenderer));
         e.redSprite = e.blueSprite = e.yellowSprite = e.greenSprite = e.blackSprite = e.whiteSprite = sprite;
         e.CBredSprite = e.CBblueSprite = e.CByellowSprite = e.CBgreenSprite = sprite;
-        e.deathParticleSystem = asset("enemyParticles", typeof(ParticleSystem), typeof(MeshRenderer));
+        e.deathParticleSystem = prefab("enemyParticles", typeof(ParticleSystem), typeof(MeshRenderer));
         return e;
     }
 
@@ -156,9 +155,9 @@ public class ElementTests : GameTest
         b.beamColor = color;
         b.beamDirection = BeamController.BeamDirection.down;
         b.layerMask = (1 << Scenes.LevelLayer) | (1 << Scenes.PlayerLayer);
-        b.beamObject = asset("beamWave", typeof(MeshRenderer), typeof(MeshFilter), typeof(WaveController));
-        b.beamParticleStart = b.beamParticleMiddle = b.beamParticleEnd = asset("beamParticles", typeof(ParticleSystem), typeof(MeshRenderer));
-        b.beamTileBG = asset("beamTile", typeof(MeshRenderer));
+        b.beamObject = prefab("beamWave", typeof(MeshRenderer), typeof(MeshFilter), typeof(WaveController));
+        b.beamParticleStart = b.beamParticleMiddle = b.beamParticleEnd = prefab("beamParticles", typeof(ParticleSystem), typeof(MeshRenderer));
+        b.beamTileBG = prefab("beamTile", typeof(MeshRenderer));
         b.beamColorblindOverlay = Scenes.Child(b.transform, "beamOverlay", typeof(MeshRenderer));
         return b;
     }
@@ -195,7 +194,7 @@ public class ElementTests : GameTest
             p.maxSpeed = 0.2f;
             p.accelleration = 0.02f;
             p.collisionMask = 1 << Scenes.LevelLayer;
-            p.projectileExplosion = asset("Explosion", typeof(ParticleSystem), typeof(MeshRenderer));
+            p.projectileExplosion = prefab("Explosion", typeof(ParticleSystem), typeof(MeshRenderer));
         });
         startLevel(0);
         runUntil(() => find("Shot(Clone)"));
@@ -217,7 +216,7 @@ public class ElementTests : GameTest
             DumbProjectileController p = t.projectileObject.GetComponent<DumbProjectileController>();
             p.bulletSpeed = 0.1f;
             p.collisionMask = 1 << Scenes.LevelLayer;
-            p.projectileExplosion = asset("Explosion", typeof(ParticleSystem), typeof(MeshRenderer));
+            p.projectileExplosion = prefab("Explosion", typeof(ParticleSystem), typeof(MeshRenderer));
         });
         startLevel(0);
         runUntil(() => find("Shot(Clone)"), 200);
@@ -235,7 +234,7 @@ public class ElementTests : GameTest
         {
             jumpLimiter j = Scenes.Make("JumpLimit", typeof(jumpLimiter)).GetComponent<jumpLimiter>();
             j.jumpLimit = 2;
-            j.countdownAlert = asset("jumpCountdown", typeof(TextMesh), typeof(MeshRenderer));
+            j.countdownAlert = prefab("jumpCountdown", typeof(TextMesh), typeof(MeshRenderer));
         });
         startLevel(0);
         press(Space, 1);

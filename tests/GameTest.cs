@@ -96,6 +96,12 @@ public abstract class GameTest : IDisposable
         Engine.AddScene("L" + index, () => { Scenes.Level("L" + index); extra(); });
     }
 
+    /// <summary>A prefab of a placeholder with those components.</summary>
+    protected static GameObject prefab(string name, params Type[] types)
+    {
+        return Engine.Prefab(() => Scenes.Make(name, types));
+    }
+
     /// <summary>The text on screen of the TextMesh of that name.</summary>
     protected string text(string name)
     {
