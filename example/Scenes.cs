@@ -35,11 +35,11 @@ public static class Scenes
     // prefabs (assets: not in a scene, only instantiated)
     public static GameObject PlayerPrefab, GhostPrefab, LevelIconPrefab, SpeedrunIconPrefab, CollectibleIconPrefab, SkipTokenPrefab, GradientPrefab;
 
-    /// <summary>Makes the prefabs and registers the builder of every scene.</summary>
-    public static void register()
+    /// <summary>Makes the prefabs and registers the builder of every scene; settings are Init's words (convention, demo, nosteam).</summary>
+    public static void register(params string[] settings)
     {
         makePrefabs();
-        Engine.AddScene("Init", Init);
+        Engine.AddScene("Init", () => Init(settings));
         Engine.AddScene("MainMenu", MainMenu);
         Engine.AddScene("WinScreen", WinScreen);
         foreach (string name in LevelNames()) Engine.AddScene(name, () => Level(name));
@@ -141,10 +141,13 @@ public static class Scenes
     // ---- scenes ----
 
     /// <summary>The managers, camera, HUD and screens kept while menu and levels come and go.</summary>
-    public static void Init()
+    public static void Init(string[] settings)
     {
         _GC gc = Make("_GC", typeof(_GC)).GetComponent<_GC>();   // first: the others read _GC.instance in Awake
         gc.versionNumber = Version;
+        gc.conventionMode = settings.Contains("convention");
+        gc.demoMode = settings.Contains("demo");
+        gc.noSteam = settings.Contains("nosteam");
         gc.levelList = LevelNames();
         gc.fadeTexture = new Texture2D { name = "fadeTexture" };
         fillAssets(gc, n => new Material { name = n });

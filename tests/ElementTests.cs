@@ -101,7 +101,7 @@ public class ElementTests : GameTest
     {
         addToLevel(0, () =>
         {
-            key("KeyOne", 1, 2, 0);
+            key("KeyOne", 1, 2, 0.22f).transform.localScale = new Vector3(0.4f, 0.4f, 1);   // small, off the edge's middle
             lockBlock("LockOne", 1, -3, 0);
             key("KeyTwo", 2, -8, 5);
             lockBlock("LockTwo", 2, -6, 0);
@@ -165,6 +165,8 @@ public class ElementTests : GameTest
     [Fact]
     public void beamOfTheEdgeColourIsSafeAnotherKillsThroughSeeThroughBlocks()
     {
+        PlayerPrefs.SetInt("ColorblindBool", 1);
+        PlayerPrefs.Save();
         addToLevel(0, () =>
         {
             beam("BeamRed", BeamController.BeamColor.red, 0, 6);
@@ -175,6 +177,8 @@ public class ElementTests : GameTest
         run(20);                            // red beam on the red top edge
         Assert.True(level.gameActive);
         Assert.True(player.hittingBeam);
+        Assert.Equal(Vector2.one, gc.CB_redTexture.mainTextureScale);   // the overlay scales its own copy, not the red blocks'
+        Assert.NotEqual(Vector2.one, find("BeamRed/beamOverlay").GetComponent<MeshRenderer>().material.mainTextureScale);
         runUntil(() => !level.gameActive, 30, RightArrow);
         Assert.InRange(player.transform.position.x, 2, 3);
         Assert.Equal(1, stats.DeathTotal);
@@ -266,15 +270,21 @@ public class ElementTests : GameTest
         Assert.Equal("yellow", player.edgeColors.top);
     }
 
+    /// <summary>A gray block moving right by 0.05 a step.</summary>
+    static HazardBlock movingBlock(float x, float y, float width, float height)
+    {
+        HazardBlock b = Scenes.Block("MovingBlock", HazardBlock.HazardColor.gray, x, y, width, height);
+        b.isMoving = true;
+        b.currentVelocity = new Vector3(0.05f, 0, 0);
+        return b;
+    }
+
     [Fact]
     public void movingBlockCarriesThePlayerAndWrapsAround()
     {
         addToLevel(0, () =>
         {
-            HazardBlock b = Scenes.Block("MovingBlock", HazardBlock.HazardColor.gray, 0, 1, 2, 1);
-            b.isMoving = true;
-            b.currentVelocity = new Vector3(0.05f, 0, 0);
-            movingPlatformScript wrap = b.gameObject.AddComponent<movingPlatformScript>();
+            movingPlatformScript wrap = movingBlock(0, 1, 2, 1).gameObject.AddComponent<movingPlatformScript>();
             wrap.maxX = 2;
             wrap.transformX = -4;
         });
@@ -284,6 +294,24 @@ public class ElementTests : GameTest
         Assert.Equal(2f, player.transform.position.y, 2);
         runUntil(() => find("MovingBlock").position.x < 0, 40);
         Assert.InRange(find("MovingBlock").position.x, -2.1f, -1.9f);
+    }
+
+    [Fact]
+    public void movingBlockStopsItsRiderAtAWallThenSlidesAway()
+    {
+        addToLevel(2, () =>
+        {
+            movingBlock(2.5f, 1, 2, 0.5f);
+            Scenes.Block("Wall", HazardBlock.HazardColor.gray, 6.5f, 2.6f, 1, 1.6f);
+        });
+        startLevelAt(2, 2.5f, 1.75f);
+        runUntil(() => player.transform.position.x > 5.4f, 80);
+        run(10);
+        Assert.Equal(5.5f, player.transform.position.x, 2);   // its right side at the wall's face
+        runUntil(() => player.playerAirborne, 80);
+        run(10);
+        Assert.Equal(5.5f, player.transform.position.x, 2);
+        Assert.True(player.transform.position.y < 1.5f);
     }
 
     [Fact]

@@ -61,11 +61,22 @@ public class ModeTests : MenuTest
     }
 
     [Fact]
+    public void demoModeRunsTwentyFiveLevels()
+    {
+        Scenes.register("demo");
+        boot();
+        press(LeftArrow);
+        press(Return);
+        waitForPlay();
+        run(10);
+        Assert.Equal("00/24", text("textPB"));
+    }
+
+    [Fact]
     public void conventionModeCountsDownThenShowsTheRunAndReturnsToLevelZero()
     {
+        Scenes.register("convention");   // the start's word, set on Init's _GC
         boot();
-        gc.conventionMode = true;
-        reopenMenu(s => { });
         Assert.True(GameObject.Find("ConventionModeSign").GetComponent<SpriteRenderer>().enabled);
         press(Return);
         waitForPlay();
@@ -184,7 +195,7 @@ public class ModeTests : MenuTest
         press(Return);
         waitForPlay();
         Assert.Null(GameObject.Find("LoadingText"));
-        Assert.Same(gc.CB_redTexture, GameObject.Find("ColorBlock").GetComponent<SpriteRenderer>().material);
+        Assert.Same(gc.CB_redTexture, GameObject.Find("ColorBlock").GetComponent<SpriteRenderer>().sharedMaterials[0]);
         Mesh beam = GameObject.Find("Beam").GetComponent<MeshFilter>().mesh;
         Assert.Equal(22, beam.vertices.Length);
         Assert.Equal(60, beam.triangles.Length);

@@ -68,6 +68,16 @@ public class SaveTests : GameTest
     }
 
     [Fact]
+    public void withoutSteamTheSaveStaysLocal()
+    {
+        Scenes.register("nosteam");
+        boot();
+        Assert.Null(Facepunch.Steamworks.Client.Instance);
+        Assert.False(Directory.Exists(Path.Combine(dataPath, "steam")));
+        Assert.True(File.Exists(localSave));
+    }
+
+    [Fact]
     public void statsAndGhostAreKeptBetweenRuns()
     {
         startLevel(0);
@@ -152,7 +162,9 @@ public class SaveTests : GameTest
         ac.updateSFXVolume(4);
         runUntil(() => level.gameActive);
         press(KeyCode.Space);
-        Assert.Same(ac.playerRotate, GameObject.Find("SFXSource").GetComponent<AudioSource>().lastOneShot);
+        AudioSource sfx = GameObject.Find("SFXSource").GetComponent<AudioSource>();
+        Assert.Same(ac.playerRotate, sfx.lastOneShot);
+        Assert.Equal(0.16f, sfx.lastOneShotVolume, 3);         // at the SFX volume, 4 of 10 squared
 
         int index = ac.playSoundLoop(ac.section2RedBeam);
         AudioSource beam = GameObject.Find("BeamAudioSource" + (index + 1)).GetComponent<AudioSource>();

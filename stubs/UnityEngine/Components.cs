@@ -20,8 +20,20 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material material;
-        public Material[] sharedMaterials { get { return new[] { material }; } }
+        Material shared;
+        bool ownCopy;
+        /// <summary>Reading gives this renderer its own copy of the shared material, the first time; setting shares again.</summary>
+        public Material material
+        {
+            get
+            {
+                if (!ownCopy && shared != null) shared = new Material { name = shared.name, color = shared.color, mainTextureScale = shared.mainTextureScale };
+                ownCopy = true;
+                return shared;
+            }
+            set { shared = value; ownCopy = false; }
+        }
+        public Material[] sharedMaterials { get { return new[] { shared }; } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
     public class MeshRenderer : Renderer { }
@@ -70,9 +82,10 @@ namespace UnityEngine
         public int timeSamples;
         public bool isPlaying { get; private set; }
         public AudioClip lastOneShot { get; private set; }
+        public float lastOneShotVolume { get; private set; }
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { lastOneShot = oneShot; }
+        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { lastOneShot = oneShot; lastOneShotVolume = volumeScale; }
     }
 
     public class ParticleSystem : Component

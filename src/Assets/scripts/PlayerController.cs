@@ -58,7 +58,8 @@ public class PlayerController : MonoBehaviour
         //ride a moving block
         HazardBlock groundBlock = touching[groundSide] ? touching[groundSide].GetComponent<HazardBlock>() : null;
         if (groundBlock && groundBlock.isMoving) {
-            transform.position += groundBlock.currentVelocity;
+            moveAlong(true, groundBlock.currentVelocity.x);
+            moveAlong(false, groundBlock.currentVelocity.y);
         }
 
         if (_IN.InputPress["JUMP"] && !playerAirborne) {
@@ -75,26 +76,16 @@ public class PlayerController : MonoBehaviour
         velocity += beamVelocity;
 
         //move sideways, then up or down, stopped by solids
-        if (velocity.x != 0) {
-            RaycastHit2D wallCast = castSide(velocity.x > 0 ? 1 : 3, Mathf.Abs(velocity.x), null);
-            if (wallCast) {
-                velocity.x = wallCast.distance * Mathf.Sign(velocity.x);
-            }
-            transform.position += new Vector3(velocity.x, 0, 0);
-        }
+        moveAlong(true, velocity.x);
         if (velocity.y != 0) {
             int side = (velocity.y > 0) ? 0 : 2;
-            RaycastHit2D floorCast = castSide(side, Mathf.Abs(velocity.y), null);
-            if (floorCast) {
+            if (moveAlong(false, velocity.y)) {
                 if (side == groundSide && playerAirborne) {
                     _AC.playSound(_AC.playerLand);
                 } else if (side != groundSide && !touching[side]) {
                     _AC.playSound(_AC.playerBonk);
                 }
-                transform.position += new Vector3(0, floorCast.distance * Mathf.Sign(velocity.y), 0);
                 velocity.y = 0;
-            } else {
-                transform.position += new Vector3(0, velocity.y, 0);
             }
         }
 
@@ -231,7 +222,19 @@ public class PlayerController : MonoBehaviour
             || t.GetComponent<GoalController>() || t.gameObject.tag == "Projectile");
     }
 
-    //three rays from just outside one edge of the player; returns the closest solid, hits gets everything on the way
+    //moves along one axis until a solid stops it at its face; returns that solid
+    RaycastHit2D moveAlong(bool sideways, float amount)
+    {
+        if (amount == 0) return new RaycastHit2D();
+        RaycastHit2D cast = castSide(sideways ? (amount > 0 ? 1 : 3) : (amount > 0 ? 0 : 2), Mathf.Abs(amount), null);
+        if (cast) {
+            amount = cast.distance * Mathf.Sign(amount);
+        }
+        transform.position += sideways ? new Vector3(amount, 0, 0) : new Vector3(0, amount, 0);
+        return cast;
+    }
+
+    //rays no more than 0.1 apart from just outside one edge of the player; returns the closest solid, hits gets everything on the way
     RaycastHit2D castSide(int side, float distance, List<RaycastHit2D> hits)
     {
         Vector2 dir = sideDirections[side];
@@ -239,9 +242,10 @@ public class PlayerController : MonoBehaviour
         Vector2 size = objectCollider.bounds.size;
         float reach = (side % 2 == 0) ? size.y / 2 : size.x / 2;
         float spread = ((side % 2 == 0) ? size.x / 2 : size.y / 2) - 0.05f;
+        int gaps = Mathf.Max(1, Mathf.CeilToInt(spread * 2 / 0.1f));
         RaycastHit2D closest = new RaycastHit2D();
-        for (int i = -1; i <= 1; i++) {
-            Vector2 origin = (Vector2)objectCollider.bounds.center + dir * (reach + skin) + along * (spread * i);
+        for (int i = 0; i <= gaps; i++) {
+            Vector2 origin = (Vector2)objectCollider.bounds.center + dir * (reach + skin) + along * (spread * (2f * i / gaps - 1));
             List<Collider2D> passed = new List<Collider2D>();
             RaycastHit2D hit;
             while ((hit = Physics2D.Raycast(origin, dir, distance, collisionMask)) && !isSolid(hit.transform)) {
