@@ -2,7 +2,7 @@
 //   N KEY...   runs N frames holding those keys (KeyCode names, e.g. "30 RightArrow Space"); N alone idles
 //   show       prints every active TextMesh with a text as "name: text" ("show NAME..." only those names and their children)
 //   # ...      a comment; blank lines are skipped
-// Usage: dotnet run --project example -- [data folder [convention] [demo] [nosteam]] < example/play.txt
+// Usage: dotnet run --project example -- [data folder [convention] [demo] [nosteam] [debug]] < example/play.txt
 using System;
 using System.IO;
 using System.Linq;
@@ -14,6 +14,7 @@ public static class Program
     public static int Main(string[] args)
     {
         if (args.Length > 0) Application.persistentDataPath = Path.GetFullPath(args[0]);
+        Debug.isDebugBuild = args.Skip(1).Contains("debug");
         Scenes.register(args.Skip(1).ToArray());
         SceneManager.LoadSceneAsync("Init", LoadSceneMode.Additive);
 

@@ -107,6 +107,7 @@ public class BackgroundController : MonoBehaviour {
         msh.colors = colors;
         msh.RecalculateBounds();
         msh.RecalculateNormals();
+        Destroy(backgroundTile.GetComponent<MeshFilter>().mesh);
         backgroundTile.GetComponent<MeshFilter>().mesh = msh;
     }
 }

@@ -248,7 +248,7 @@ public class Boss2Controller: MonoBehaviour {
 			blackBeamRight.SetActive(false);
 
 			for (int i = 0; i < 10; i++) {
-				if (spriteOffsetMultiplier < 1) {
+				if (spriteOffsetMultiplier > 1) {
 					spriteOffsetMultiplier--;
 				}
 				transform.position = new Vector3(transform.position.x, transform.position.y - (transform.position.y - spawnPosition.y) / 4, transform.position.z);

@@ -207,7 +207,7 @@ public class Boss4Controller : MonoBehaviour {
             transform.localScale = Vector3.one;
 
             for(int i = 0; i < 5; i++) {
-                transform.Translate(0f, (1/(i+1))*1.5f, 0f);
+                transform.Translate(0f, (1f/(i+1))*1.5f, 0f);
                 yield return new WaitForFixedUpdate();
             }
             
@@ -301,6 +301,7 @@ public class Boss4Controller : MonoBehaviour {
 
         hitCounter++;
         StopCoroutine("bossAttackPattern");
+        StopCoroutine("bossAttackEnrage");
 
         //case #5, change colors
         if(hitCounter == 5) {

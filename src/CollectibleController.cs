@@ -25,10 +25,10 @@ public class CollectibleController : MonoBehaviour {
 			Destroy(gameObject);
 		}
 		
-		visualGO = GameObject.Find("Visual");
+		visualGO = transform.Find("Visual").gameObject;
 
-		collectGlow = GameObject.Find("collectGlow");
-		collectGlowRotate = GameObject.Find("collectGlowRotate");
+		collectGlow = visualGO.transform.Find("collectGlow").gameObject;
+		collectGlowRotate = visualGO.transform.Find("collectGlowRotate").gameObject;
 
 		transform.position = new Vector3(transform.position.x,transform.position.y,-2.5f);
 
@@ -49,7 +49,11 @@ public class CollectibleController : MonoBehaviour {
 		collectGlow.transform.localScale = new Vector3(4f,4f,1f);
 		collectGlowRotate.transform.localScale = new Vector3(4f,4f,1f);
 
-		Destroy(GameObject.Find("QuadHolder"));
+		foreach(Transform child in GetComponentsInChildren<Transform>()){
+			if(child.name == "QuadHolder"){
+				Destroy(child.gameObject);
+			}
+		}
 		StartCoroutine("destroyAnim");
 	}
 

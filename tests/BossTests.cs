@@ -104,10 +104,15 @@ public class BossTests : GameTest
         runUntil(() => beamDown.activeSelf, 600);              // turned a quarter, beams down
         Assert.Equal(Boss2Controller.EnemyColor.green, boss.topColor);
         Assert.Equal(Boss2Controller.EnemyColor.red, boss.rightColor);
+        float rise = boss.transform.position.y;
+        runUntil(() => !beamDown.activeSelf);
+        runUntil(() => beamDown.activeSelf, 600);              // the next attack, another quarter
+        Assert.True(boss.transform.position.y >= rise);        // it rises as high again
+        Assert.Equal(Boss2Controller.EnemyColor.yellow, boss.topColor);
         boss.bossHit("top");
         Assert.False(beamDown.activeSelf);
         Assert.Equal(Boss2Controller.EnemyColor.black, boss.topColor);
-        Assert.False(GameObject.Find("shieldTriangle_Left").GetComponent<SpriteRenderer>().enabled);  // was left, now on top
+        Assert.False(GameObject.Find("shieldTriangle_Bottom").GetComponent<SpriteRenderer>().enabled);  // was at the bottom, now on top
         Assert.True(GameObject.Find("shieldTriangle_Top").GetComponent<SpriteRenderer>().enabled);
 
         foreach (string side in new[] { "left", "bottom", "right" })
@@ -122,8 +127,8 @@ public class BossTests : GameTest
         Assert.True(level.gameActive);
     }
 
-    [Fact]
-    public void boss4StompsAndLosesAHealthEveryFiveShieldLayersThenDies()
+    /// <summary>Starts level 99 with boss 4, its walls, drop-away ground and prefabs; returns the left ground.</summary>
+    GameObject startBoss4()
     {
         GameObject groundLeft = null;
         addToLevel(99, () =>
@@ -146,6 +151,13 @@ public class BossTests : GameTest
             boss.goalShine = prefab("goalShine");
         });
         startLevel(99);
+        return groundLeft;
+    }
+
+    [Fact]
+    public void boss4StompsAndLosesAHealthEveryFiveShieldLayersThenDies()
+    {
+        GameObject groundLeft = startBoss4();
         Boss4Controller boss = UnityEngine.Object.FindObjectOfType<Boss4Controller>();
         runUntil(() => GameObject.Find("bossColorShield(Clone)"), 200);
         Assert.True(boss.topColor == boss.leftColor && boss.leftColor == boss.bottomColor && boss.bottomColor == boss.rightColor);
@@ -171,6 +183,21 @@ public class BossTests : GameTest
         runUntil(() => goal.position.x == 0, 400);
         Assert.Equal("1", steamAchievement("TRIUMPH"));
         Assert.Equal(new Vector3(100, 100, 0), GameObject.Find("leftBlackWall").transform.position);
+    }
+
+    [Fact]
+    public void boss4HitDuringItsEnrageEndsTheEnrage()
+    {
+        startBoss4();
+        Boss4Controller boss = UnityEngine.Object.FindObjectOfType<Boss4Controller>();
+        runUntil(() => GameObject.Find("bossColorShield(Clone)"), 200);
+        boss.bossHit("top");
+        run(110);                                              // its shield back, the enrage has begun
+        boss.bossHit("top");
+        run(2);
+        Vector3 still = boss.transform.position;
+        run(55);                                               // the enrage would have crushed on by now
+        Assert.Equal(still, boss.transform.position);
     }
 
     [Fact]

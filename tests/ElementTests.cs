@@ -80,6 +80,26 @@ public class ElementTests : GameTest
         Assert.Equal(1, stats.DeathTotal);
     }
 
+    [Fact]
+    public void walkingEnemyTurnsAtAWallBeforeItsFace()
+    {
+        addToLevel(0, () =>
+        {
+            enemy("EnemyWalker", 16.05f, 0).enemySpeed = 0.1f;
+            Scenes.Block("Wall", HazardBlock.HazardColor.gray, 19, 0);
+        });
+        startLevel(0);
+        Transform walker = find("EnemyWalker");
+        float reach = 0;
+        for (int i = 0; i < 60; i++)
+        {
+            run(1);
+            reach = Math.Max(reach, walker.position.x + 0.5f);
+        }
+        Assert.InRange(reach, 18.4f, 18.5f);                // never into the wall's face at 18.5
+        Assert.True(walker.position.x < 17.5f);             // and back the other way
+    }
+
     static KeyController key(string name, int keyInt, float x, float y)
     {
         KeyController k = make<KeyController>(name, x, y, typeof(BoxCollider2D));
@@ -121,14 +141,23 @@ public class ElementTests : GameTest
     {
         addToLevel(0, () =>
         {
-            CollectibleController c = make<CollectibleController>("Collectible", 2, 0, typeof(BoxCollider2D), typeof(Animator));
-            c.collectIndex = 3;
-            Transform visual = Scenes.Child(c.transform, "Visual").transform;
-            Scenes.Child(visual, "collectGlow", typeof(SpriteRenderer), typeof(ParticleSystem));
-            Scenes.Child(visual, "collectGlowRotate", typeof(SpriteRenderer), typeof(ParticleSystem));
+            foreach (string name in new[] { "CollectibleFar", "Collectible" })
+            {
+                CollectibleController c = make<CollectibleController>(name, name == "Collectible" ? 2 : 20, 0, typeof(BoxCollider2D), typeof(Animator));
+                c.collectIndex = name == "Collectible" ? 3 : 5;
+                Transform visual = Scenes.Child(c.transform, "Visual").transform;
+                Scenes.Child(visual, "collectGlow", typeof(SpriteRenderer), typeof(ParticleSystem));
+                Scenes.Child(visual, "collectGlowRotate", typeof(SpriteRenderer), typeof(ParticleSystem));
+                Scenes.Child(visual, "QuadHolder");
+            }
         });
         startLevel(0);
         run(15, RightArrow);
+        run(90);                                            // the touched one's glow shrinks away, the other's stays
+        Assert.Null(find("Collectible/Visual/collectGlow"));
+        Assert.Null(find("Collectible/Visual/QuadHolder"));
+        Assert.NotNull(find("CollectibleFar/Visual/collectGlow"));
+        Assert.NotNull(find("CollectibleFar/Visual/QuadHolder"));
         Assert.Equal("0000000000000", stats.Collectibles);
         level.winLevel();
         Assert.Equal("0001000000000", stats.Collectibles);
@@ -172,15 +201,29 @@ public class ElementTests : GameTest
             beam("BeamRed", BeamController.BeamColor.red, 0, 6);
             beam("BeamBlue", BeamController.BeamColor.blue, 3, 6);
             Scenes.Block("GlassBlock", HazardBlock.HazardColor.yellow, 3, 3).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0.5f);
+            beam("BeamOnLid", BeamController.BeamColor.red, -4, 6);
+            Scenes.Block("Lid", HazardBlock.HazardColor.gray, -4, 4);
+            beam("BeamOffEdge", BeamController.BeamColor.red, 30, 6);   // one ray meets the floor's end, one passes it
         });
         startLevel(0);
         run(20);                            // red beam on the red top edge
+        Assert.InRange(find("BeamOnLid/beamWave(Clone)").GetComponent<WaveController>().beamLength, 0.95f, 1.05f);
+        Assert.InRange(find("BeamOffEdge/beamWave(Clone)").GetComponent<WaveController>().beamLength, 5.95f, 6.05f);
         Assert.True(level.gameActive);
         Assert.True(player.hittingBeam);
         Assert.Equal(Vector2.one, gc.CB_redTexture.mainTextureScale);   // the overlay scales its own copy, not the red blocks'
         Assert.NotEqual(Vector2.one, find("BeamRed/beamOverlay").GetComponent<MeshRenderer>().material.mainTextureScale);
         runUntil(() => !level.gameActive, 30, RightArrow);
         Assert.InRange(player.transform.position.x, 2, 3);
+        Assert.Equal(1, stats.DeathTotal);
+    }
+
+    [Fact]
+    public void beamHalfOverThePlayerStillMeetsIt()
+    {
+        addToLevel(0, () => beam("BeamSide", BeamController.BeamColor.red, 4, 0.6f).beamDirection = BeamController.BeamDirection.left);
+        startLevel(0);
+        runUntil(() => !level.gameActive, 5);   // the lower ray meets the blue right edge, the upper passes over
         Assert.Equal(1, stats.DeathTotal);
     }
 
@@ -206,6 +249,26 @@ public class ElementTests : GameTest
         Assert.True(level.gameActive);
         runUntil(() => !level.gameActive, 100);
         Assert.Equal(1, stats.DeathTotal);
+    }
+
+    [Fact]
+    public void homingShotThatTimesOutBurstsOnceAndStops()
+    {
+        GameObject homing = shot(typeof(ProjectileController), typeof(CircleCollider2D));
+        ProjectileController p = homing.GetComponent<ProjectileController>();
+        p.maxSpeed = 0.05f;
+        p.accelleration = 0.01f;
+        p.seekTimeout = 0.1f;
+        p.collisionMask = 1 << Scenes.LevelLayer;
+        p.projectileExplosion = prefab("Explosion", typeof(ParticleSystem), typeof(MeshRenderer));
+        addToLevel(0, () => Scenes.Block("Ceiling", HazardBlock.HazardColor.gray, -4, 2, 30, 1));
+        startLevel(0);
+        Transform s = UnityEngine.Object.Instantiate(homing, new Vector3(-10, 10, 0), Quaternion.identity).transform;
+        runUntil(() => find("Explosion(Clone)"), 200);      // three seconds after it stopped seeking
+        Vector3 burst = s.position;
+        run(60);                                            // on its old course it would meet the ceiling
+        Assert.Equal(burst, s.position);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ParticleSystem>(), ps => ps.name == "Explosion(Clone)");
     }
 
     [Fact]

@@ -142,6 +142,9 @@ public class LevelTests : GameTest
     public void debugKeysPauseStepClearRecordsWinAndResetAchievements()
     {
         startLevel(0);
+        press(P, 0);                                           // a player's build: no debug win
+        Assert.True(level.gameActive);
+        Debug.isDebugBuild = true;
         press(Comma, 0);
         run(10, RightArrow);
         Assert.Equal(0f, player.transform.position.x);
@@ -157,6 +160,10 @@ public class LevelTests : GameTest
         waitForLevel(1);
         gc.loadLevel(0);
         waitForLevel(0);
+        Debug.isDebugBuild = false;
+        press(Alpha0, 1);                                      // a player's build keeps the records
+        Assert.Equal('2', stats.LevelTimesMedal[0]);
+        Debug.isDebugBuild = true;
         press(Alpha0, 1);
         Assert.Equal('0', stats.LevelTimesMedal[0]);
         Assert.Equal('0', stats.LevelRotationsMedal[0]);

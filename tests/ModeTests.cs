@@ -33,6 +33,7 @@ public class ModeTests : MenuTest
         run(30, Escape);   // a short hold does not leave
         Assert.True(level.gameActive);
 
+        Debug.isDebugBuild = true;
         press(P, 1);   // the debug key wins level 0
         waitForPlay();
         Assert.True(float.Parse(text("textRotation")) > 0);   // level 1: behind the record's pace, in red
@@ -187,9 +188,11 @@ public class ModeTests : MenuTest
         Assert.NotEmpty(GameObject.Find("Background").GetComponentsInChildren<SpriteRenderer>());   // the gradients
         Transform prop = GameObject.Find("menuProp").transform, icon = GameObject.Find("levelBtn100/menuCollectibleIcon(Clone)/Visual").transform;
         Quaternion propTurn = prop.rotation, iconTurn = icon.rotation;
+        Mesh hexes = GameObject.Find("BackgroundTile").GetComponent<MeshFilter>().mesh;
         run(2);
         Assert.NotEqual(propTurn, prop.rotation);
         Assert.NotEqual(iconTurn, icon.rotation);
+        Assert.True(hexes == null);                            // each frame's mesh replaces and frees the last
 
         run(60);
         press(Return);

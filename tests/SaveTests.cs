@@ -37,6 +37,7 @@ public class SaveTests : GameTest
         Assert.True(unlocked(Key.WHATS_THIS));                // read back from Steam's list
         Assert.False(unlocked(Key.CRUSHED));
 
+        Debug.isDebugBuild = true;
         run(1, KeyCode.RightShift, KeyCode.O);                 // the debug reset, in a level
         Assert.All(Enum.GetValues<Key>(), key => Assert.Equal("0", steamAchievement(key)));
     }

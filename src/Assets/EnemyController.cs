@@ -57,7 +57,7 @@ public class EnemyController : MonoBehaviour
 
 
             Vector3 raycastOffsetRight = new Vector3((objectCollider.bounds.size.x / 2) + 0.001f, 0, 0) * ((facingRight) ? 1 : -1);
-            RaycastHit2D wallCastRight = Physics2D.Raycast(transform.position + raycastOffsetRight, Vector2.right * ((facingRight) ? 1 : -1), Mathf.Abs(velocity.x), collisionMask);
+            RaycastHit2D wallCastRight = Physics2D.Raycast(transform.position + raycastOffsetRight, Vector2.right * ((facingRight) ? 1 : -1), enemySpeed, collisionMask);
 
             if (wallCastRight) {
                 velocity.x = wallCastRight.distance;
@@ -209,9 +209,9 @@ public class EnemyController : MonoBehaviour
         while(Time.time < currentTime + 2f) {
             foreach(GameObject particleCloud in deathParticles) {
                 particleCloud.transform.position += velocity;
-                velocity *= 0.95f;
-                yield return new WaitForFixedUpdate();
             }
+            velocity *= 0.95f;
+            yield return new WaitForFixedUpdate();
         }
 
         foreach(GameObject particleCloud in deathParticles) {

@@ -62,6 +62,7 @@ public class ProjectileController : MonoBehaviour {
 	}
 
     public void killProjectile(Vector2 hitPoint) {
+        isActive = false;
         ParticleSystem tempPS = GetComponentInChildren<ParticleSystem>();
         var tempEmission = tempPS.emission;
         GetComponentInChildren<MeshRenderer>().enabled = false;

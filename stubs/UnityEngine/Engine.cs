@@ -63,12 +63,12 @@ namespace UnityEngine
             return prefab;
         }
 
-        /// <summary>Forgets every object, scene, coroutine and key, and sets the clock back to zero.</summary>
+        /// <summary>Forgets every object, scene, coroutine and key, sets the clock back to zero and the build to a player's.</summary>
         public static void Reset()
         {
             foreach (GameObject g in objects.ToList()) if (!g.destroyed && !g.isAsset && g.transform.parent == null) destroyNow(g);
             objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); builders.Clear(); builds.Clear(); loadedScenes.Clear();
-            activeScene = null; quitRequested = false; afterFixed = false;
+            activeScene = null; quitRequested = false; afterFixed = false; Debug.isDebugBuild = false;
             Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1; Time.frameCount = 0; levelLoadTime = 0;
             Input.held = new HashSet<KeyCode>(); Input.previous = new HashSet<KeyCode>();
             PlayerPrefs.forget();

@@ -137,6 +137,7 @@ namespace UnityEngine
 
     public static class Debug
     {
+        public static bool isDebugBuild;   // a development build: the host sets it
         public static void Log(object message) { Console.Out.WriteLine(message); }
         public static void LogError(object message) { Console.Error.WriteLine(message); }
         public static void LogException(Exception exception) { Console.Error.WriteLine(exception); }

@@ -460,7 +460,7 @@ public class LevelController : MonoBehaviour
         }
 
         //on '0', resets current level's rotation count and best time to zero
-        if (Input.GetKeyDown(KeyCode.Alpha0))
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.Alpha0))
         {
             _GC.playerStatsManager.setLevelRotations(_GC.playerStatsManager._currentStats.CurrentLevel, 0);
             _GC.playerStatsManager.setLevelTime(_GC.playerStatsManager._currentStats.CurrentLevel, 0);
@@ -470,12 +470,12 @@ public class LevelController : MonoBehaviour
         }
 
         //win the current level on 'p'
-        if (Input.GetKeyDown(KeyCode.P) && gameActive)
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.P) && gameActive)
         {
             winLevel();
         }
         
-        if (Input.GetKey(KeyCode.O) && Input.GetKey(KeyCode.RightShift) && gameActive)
+        if (Debug.isDebugBuild && Input.GetKey(KeyCode.O) && Input.GetKey(KeyCode.RightShift) && gameActive)
         {
             _ACH.resetAchievements();
         }

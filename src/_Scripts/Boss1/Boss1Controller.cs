@@ -191,7 +191,7 @@ public class Boss1Controller : MonoBehaviour {
 			yield return new WaitForFixedUpdate();
 			transform.localScale = Vector3.one;
 			for (int i=0; i<5; i++) {
-				transform.Translate(0, 1 / (i + 1) * 1.5f, 0);
+				transform.Translate(0, 1f / (i + 1) * 1.5f, 0);
 				yield return new WaitForFixedUpdate();
 			}
 

@@ -263,7 +263,7 @@ public class BeamController : MonoBehaviour
 
                 if (!rHit1) break;
                 if (rHit1.transform.name == "PlayerObject(Clone)") break;
-                else if (rHit1.transform.name.Substring(0, 5) == "Enemy") break;
+                else if (rHit1.transform.name.StartsWith("Enemy")) break;
                 else if (rHit1.distance == 0) { break; }
 
                 HazardBlock hazardScript = rHit1.transform.GetComponent<HazardBlock>();
@@ -302,7 +302,7 @@ public class BeamController : MonoBehaviour
 
                 if (!rHit2) break;
                 if (rHit2.transform.name == "PlayerObject(Clone)") break;
-                else if (rHit2.transform.name.Substring(0, 5) == "Enemy") break;
+                else if (rHit2.transform.name.StartsWith("Enemy")) break;
                 else if (rHit2.distance == 0) { break; }
 
                 HazardBlock hazardScript = rHit2.transform.GetComponent<HazardBlock>();
@@ -348,7 +348,7 @@ public class BeamController : MonoBehaviour
             {
                 float measureDistance;
 
-                if (rHit1alt.distance >= rHit2alt.distance)
+                if (!rHit1alt || rHit2alt && rHit1alt.distance >= rHit2alt.distance)
                 {
                     measureDistance = rHit2alt.distance;
                 }
@@ -408,7 +408,7 @@ public class BeamController : MonoBehaviour
 
             //BEAM HIT MECHANICS
             RaycastHit2D rHit3;
-            if (rHit1alt.distance >= rHit2alt.distance)
+            if (!rHit1alt || rHit2alt && rHit1alt.distance >= rHit2alt.distance)
             {
                 rHit3 = rHit2alt;
             }
@@ -434,28 +434,28 @@ public class BeamController : MonoBehaviour
                         case "up":
                             if (beamColorString != playerScript.edgeColors.bottom)
                             {
-                                _AC.stopSoundLoop(beamSoundIndex);
+                                if (hittingPlayer) _AC.stopSoundLoop(beamSoundIndex);
                                 playerScript.playerDie();
                             }
                             break;
                         case "right":
                             if (beamColorString != playerScript.edgeColors.left)
                             {
-                                _AC.stopSoundLoop(beamSoundIndex);
+                                if (hittingPlayer) _AC.stopSoundLoop(beamSoundIndex);
                                 playerScript.playerDie();
                             }
                             break;
                         case "down":
                             if (beamColorString != playerScript.edgeColors.top)
                             {
-                                _AC.stopSoundLoop(beamSoundIndex);
+                                if (hittingPlayer) _AC.stopSoundLoop(beamSoundIndex);
                                 playerScript.playerDie();
                             }
                             break;
                         case "left":
                             if (beamColorString != playerScript.edgeColors.right)
                             {
-                                _AC.stopSoundLoop(beamSoundIndex);
+                                if (hittingPlayer) _AC.stopSoundLoop(beamSoundIndex);
                                 playerScript.playerDie();
                             }
                             break;
@@ -463,7 +463,7 @@ public class BeamController : MonoBehaviour
                 }
 
 
-                if (!hittingPlayer)
+                if (!hittingPlayer && levelController.gameActive)
                 {
                     playerScript.hittingBeam = true;
 
