@@ -94,6 +94,7 @@ public class _ACH : MonoBehaviour
 	{
 		foreach(var achievement in AchievementList)
 		{
+			achievement.Value.Unlocked = false;
 			_GC.playerStatsManager.resetAchievement (achievement.Value.Key);
 		}
 	}

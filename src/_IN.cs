@@ -87,7 +87,7 @@ public class _IN : MonoBehaviour {
 					setInput ("JUMP", false);
 					setInput ("SELECT", false);
 				}
-            } else if (Application.platform == RuntimePlatform.LinuxPlayer) {
+            } else if (Application.platform == RuntimePlatform.LinuxPlayer || Application.platform == RuntimePlatform.LinuxEditor) {
 				if (Input.GetAxis ("DPadXLinux") == -1 || Input.GetAxisRaw ("AnalogX") < -0.5f) {
 					setInput ("LEFT", true);
 				} else {
@@ -131,7 +131,7 @@ public class _IN : MonoBehaviour {
 					setInput ("JUMP", false);
 					setInput ("SELECT", false);
 				}
-			} else if (Application.platform == RuntimePlatform.OSXPlayer) {
+			} else if (Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor) {
 				if (Input.GetKey ("joystick 1 button 7") || Input.GetAxisRaw ("AnalogX") < -0.5f) {
 					setInput ("LEFT", true);
 				} else {

@@ -1,5 +1,6 @@
 // Jobs 9 (achievements), 10 (Steam), 11 (save files), 13 (audio) and the rules of medals, stats and achievements.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -81,18 +82,27 @@ public class SaveTests : GameTest
     [Fact]
     public void statsAndGhostAreKeptBetweenRuns()
     {
-        startLevel(0);
-        winLevelZeroFast();
-        float time = manager.getLevelTime(0);
-        string ghost = gc.ghostRecordingManager._ghostRecordings["0"];
-        Assert.StartsWith("0|0|0,", ghost);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // a decimal comma changes nothing in the files
+        try
+        {
+            startLevel(0);
+            winLevelZeroFast();
+            float time = manager.getLevelTime(0);
+            Assert.Equal(113, stats.LevelTimes.Split(',').Length);
+            Assert.InRange(time, 1, 2.5f);
+            string ghost = gc.ghostRecordingManager._ghostRecordings["0"];
+            Assert.StartsWith("0|0|0,", ghost);
+            Assert.All(ghost.TrimEnd(',').Split(','), frame => Assert.Equal(3, frame.Split('|').Length));
 
-        File.Delete(cloud("playerStats.dat"));                 // only the local files
-        restart();
-        boot();
-        Assert.Equal(time, manager.getLevelTime(0));
-        Assert.Equal(1, stats.MaxLevel);
-        Assert.Equal(ghost, gc.ghostRecordingManager._ghostRecordings["0"]);
+            File.Delete(cloud("playerStats.dat"));             // only the local files
+            restart();
+            boot();
+            Assert.Equal(time, manager.getLevelTime(0));
+            Assert.Equal(1, stats.MaxLevel);
+            Assert.Equal(ghost, gc.ghostRecordingManager._ghostRecordings["0"]);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 
 public class _GC : MonoBehaviour
@@ -236,7 +237,7 @@ public class _GC : MonoBehaviour
 	public void winLevel (float goalTime, float platGoalTime, int goalRotations)		//Called from PlayerController.cs when you reach the end of a level
 	{
 		speedrunTime += Time.time - levelTimer;																										//update speedrun time
-		speedrunTimeTracking += "," + speedrunTime;
+		speedrunTimeTracking += "," + speedrunTime.ToString(CultureInfo.InvariantCulture);
 		playerStatsManager.addRotationsToTotal (numberOfRotations);
 		if (levelDeathCount > 20)
 			_ACH.UnlockAchievement (_ACH.AchievementKey.PERSERVERENCE);
@@ -317,7 +318,7 @@ public class _GC : MonoBehaviour
 				if (speedrunModeEnabled)
 				{
 					_ACH.UnlockAchievement (_ACH.AchievementKey.SPEEDSTER);
-					speedrunTimeTracking		+=	"," + speedrunTime;
+					speedrunTimeTracking		+=	"," + speedrunTime.ToString(CultureInfo.InvariantCulture);
 					speedrunOldTime				=	playerStatsManager._currentStats.SpeedrunTotal;
 					if (speedrunTime < speedrunOldTime)
 						_ACH.UnlockAchievement (_ACH.AchievementKey.SELF_IMPROVEMENT);

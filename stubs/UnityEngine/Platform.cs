@@ -12,7 +12,7 @@ using System.Text.Json.Nodes;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXPlayer, WindowsPlayer, WindowsEditor, LinuxPlayer }
+    public enum RuntimePlatform { OSXPlayer, OSXEditor, WindowsPlayer, WindowsEditor, LinuxPlayer, LinuxEditor }
 
     public enum KeyCode
     {

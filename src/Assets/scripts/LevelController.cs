@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 
 public class LevelController : MonoBehaviour
@@ -510,7 +511,7 @@ public class LevelController : MonoBehaviour
                 playerScript.GCFixedUpdate();	//updates the player object for this level
 
                 //records the player position every frame, added to a huge string to be stored to disk if beaten faster than previous times
-                playerMovementRecord += (Mathf.Round(playerScript.transform.position.x * 100))/100 + "|" + (Mathf.Round(playerScript.transform.position.y * 100))/100 +"|"+ (Mathf.Round(playerScript.getPlayerRotation() * 100))/100+",";
+                playerMovementRecord += ((Mathf.Round(playerScript.transform.position.x * 100))/100).ToString(CultureInfo.InvariantCulture) + "|" + ((Mathf.Round(playerScript.transform.position.y * 100))/100).ToString(CultureInfo.InvariantCulture) +"|"+ ((Mathf.Round(playerScript.getPlayerRotation() * 100))/100).ToString(CultureInfo.InvariantCulture)+",";
             }
 
             foreach(BeamController beamScript in beamScripts)	//updates all the beams, done to save CPU load as this way it's only being done once per frame as opposed to many times

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class ghostController : MonoBehaviour
@@ -28,7 +29,7 @@ public class ghostController : MonoBehaviour
             return;
         }
         string[] frame = ghostFrames[frameIndex++].Split('|');
-        transform.position = new Vector3(float.Parse(frame[0]), float.Parse(frame[1]), transform.position.z);
-        transform.eulerAngles = new Vector3(0, 0, float.Parse(frame[2]));
+        transform.position = new Vector3(float.Parse(frame[0], CultureInfo.InvariantCulture), float.Parse(frame[1], CultureInfo.InvariantCulture), transform.position.z);
+        transform.eulerAngles = new Vector3(0, 0, float.Parse(frame[2], CultureInfo.InvariantCulture));
     }
 }

@@ -2,6 +2,7 @@ using Facepunch.Steamworks;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
@@ -179,7 +180,7 @@ public class PlayerStatsManager
     {
         string tempString = _currentStats.LevelTimes;
         string[] tempArray = tempString.Split(","[0]);
-        tempArray[index] = time.ToString();
+        tempArray[index] = time.ToString(CultureInfo.InvariantCulture);
         tempString = string.Join(",", tempArray);
         _currentStats.LevelTimes = tempString;
     }
@@ -188,14 +189,14 @@ public class PlayerStatsManager
     {
         string tempString = _currentStats.LevelTimes;
         string[] tempArray = tempString.Split(","[0]);
-        return float.Parse(tempArray[index]);
+        return float.Parse(tempArray[index], CultureInfo.InvariantCulture);
     }
 
     public float getSpeedrunPaceTime(int index)
     {
         string tempString = _currentStats.SpeedrunTimes;
         string[] tempArray = tempString.Split(","[0]);
-        return float.Parse(tempArray[index]);
+        return float.Parse(tempArray[index], CultureInfo.InvariantCulture);
     }
 
     public void setLevelRotations(int index, int rotations)
@@ -437,7 +438,7 @@ public class SteamIntegration : MonoBehaviour
             if (loader < 300)
             {
                 Debug.Log("Steam data found");
-                if (JsonUtility.ToJson(steamStats) != "{}" || steamStats.VersionNumber != string.Empty)
+                if (JsonUtility.ToJson(steamStats) != "{}" && steamStats.VersionNumber != string.Empty)
                 {
                     _GC.playerStatsManager._currentStats = steamStats;
                 }
@@ -580,6 +581,7 @@ public class SteamIntegration : MonoBehaviour
             while (steamAchievementList == null && loader < 600)
             {
                 loader++;
+                steamAchievementList = Facepunch.Steamworks.Client.Instance.Achievements.All;
                 yield return new WaitForFixedUpdate();
             }
 

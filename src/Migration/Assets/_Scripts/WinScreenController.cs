@@ -8,6 +8,7 @@ public class WinScreenController : MonoBehaviour
 
     private bool startScroll;
     private bool loadMenu;
+    private bool keyPressed;
     public GameObject textCrawl;
     public GameObject winStats;
     private float scrollSpeed;
@@ -89,9 +90,17 @@ public class WinScreenController : MonoBehaviour
         winStats.GetComponent<TextMesh>().text = tempStats;
     }
 
+    private void Update()
+    {
+        if (Input.anyKeyDown)
+        {
+            keyPressed = true;
+        }
+    }
+
     private void FixedUpdate()
     {
-        if (Input.anyKeyDown && !loadMenu)
+        if (keyPressed && !loadMenu)
         {
             this._GC.fadeSpeed = 0.25f;
             this._GC.StartCoroutine("loadSceneByString", "MainMenu");
