@@ -141,10 +141,10 @@ public class ElementTests : GameTest
     {
         addToLevel(0, () =>
         {
-            foreach (string name in new[] { "CollectibleFar", "Collectible" })
+            foreach (var (name, x, index) in new[] { ("CollectibleFar", 20, 5), ("Collectible", 2, 3) })
             {
-                CollectibleController c = make<CollectibleController>(name, name == "Collectible" ? 2 : 20, 0, typeof(BoxCollider2D), typeof(Animator));
-                c.collectIndex = name == "Collectible" ? 3 : 5;
+                CollectibleController c = make<CollectibleController>(name, x, 0, typeof(BoxCollider2D), typeof(Animator));
+                c.collectIndex = index;
                 Transform visual = Scenes.Child(c.transform, "Visual").transform;
                 Scenes.Child(visual, "collectGlow", typeof(SpriteRenderer), typeof(ParticleSystem));
                 Scenes.Child(visual, "collectGlowRotate", typeof(SpriteRenderer), typeof(ParticleSystem));
