@@ -98,7 +98,7 @@ public class MenuController : MonoBehaviour
 
 	private void Start()
 	{
-		if ((bool)_GC.instance)
+		if (_GC.instance)
 		{
 			_GC = _GC.instance;
 			_AC = _AC.instance;
@@ -145,7 +145,7 @@ public class MenuController : MonoBehaviour
 			sceneName = SceneManager.GetActiveScene().name;
 			StartCoroutine("loadInit");
 		}
-		colorBlindMode = ((PlayerPrefs.GetInt("ColorblindBool") == 1) ? true : false);
+		colorBlindMode = PlayerPrefs.GetInt("ColorblindBool") == 1;
 		GameObject.Find("StaticAssets").GetComponent<Animator>().SetBool("colorblindEnabled", colorBlindMode);
 		GameObject.Find("MenuColorblindSelector").GetComponent<Animator>().SetBool("ColorblindEnabled", colorBlindMode);
 		setColorblindDisplay();
@@ -170,8 +170,8 @@ public class MenuController : MonoBehaviour
 			return;
 		}
 		_GC.textUI.transform.position = new Vector3(-3.5f, 30f, 1f);
-		levelListHolder.transform.position = Vector3.Lerp(levelListHolder.transform.position, new Vector3(0f - selectedLevelXTarget, 0f, 50f), Time.fixedDeltaTime * 18f);
-		if ((bool)lockTileObject)
+		levelListHolder.transform.position = Vector3.Lerp(levelListHolder.transform.position, new Vector3(-selectedLevelXTarget, 0f, 50f), Time.fixedDeltaTime * 18f);
+		if (lockTileObject)
 		{
 			skipTokenText.transform.position = new Vector3(lockTileObject.transform.position.x, 1.75f, -10f);
 		}
@@ -199,25 +199,25 @@ public class MenuController : MonoBehaviour
 			}
 			else
 			{
-				int num = ((currentMaxLevel > 99) ? (_GC.playerStatsManager.collectibleCount() + 99) : currentMaxLevel);
-				updateLevelListPosition(num);
+				int lastLevel = (currentMaxLevel > 99) ? (_GC.playerStatsManager.collectibleCount() + 99) : currentMaxLevel;
+				updateLevelListPosition(lastLevel);
 			}
 			clearLoopMode();
 		}
 		if (Input.GetKeyDown(KeyCode.PageDown) && menuYpos == 0 && !_GC.demoMode)
 		{
-			float num2 = Mathf.Clamp(Mathf.Floor((float)(selectedLevel - 1) / 25f) * 25f, 0f, 100f);
-			updateLevelListPosition((int)num2);
+			float pageStart = Mathf.Clamp(Mathf.Floor((selectedLevel - 1) / 25f) * 25f, 0f, 100f);
+			updateLevelListPosition((int)pageStart);
 			clearLoopMode();
 		}
 		if (Input.GetKeyDown(KeyCode.PageUp) && menuYpos == 0 && !_GC.demoMode)
 		{
-			float num3 = Mathf.Clamp(Mathf.Ceil((float)(selectedLevel + 1) / 25f) * 25f, 0f, 125f);
-			if (num3 == 125f)
+			float nextPageStart = Mathf.Clamp(Mathf.Ceil((selectedLevel + 1) / 25f) * 25f, 0f, 125f);
+			if (nextPageStart == 125f)
 			{
-				num3 = 99 + _GC.playerStatsManager.collectibleCount();
+				nextPageStart = 99 + _GC.playerStatsManager.collectibleCount();
 			}
-			updateLevelListPosition((int)num3);
+			updateLevelListPosition((int)nextPageStart);
 			clearLoopMode();
 		}
 		if (_IN.InputPress["RESET"])
@@ -235,17 +235,17 @@ public class MenuController : MonoBehaviour
 				GameObject.Find("levelBtn" + (selectedLevel + 1) + "/textLevelNum").GetComponent<TextMesh>().color = Color.white;
 				_GC.playerStatsManager._currentStats.MaxLevel++;
 				_GC.playerStatsManager.UpdateStats();
-				GameObject gameObject = GameObject.Find("levelBtn" + selectedLevel);
-				GameObject gameObject2 = Object.Instantiate(iconSkipToken);
-				gameObject2.transform.parent = gameObject.transform;
-				gameObject2.transform.localPosition = new Vector3(Random.Range(-0.2f, 0.2f), Random.Range(-0.2f, 0.2f), -1f);
-				gameObject2.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(-30, 30));
-				gameObject2.GetComponent<Animator>().SetTrigger("tokenAppear");
-				GameObject gameObject3 = GameObject.Find("skipTokenIcon" + skippedLevels);
-				gameObject3.transform.parent = base.transform.parent;
-				gameObject3.GetComponent<Animator>().SetTrigger("tokenDisappear");
-				StartCoroutine("skipTokenRise", gameObject3);
-				Object.Destroy(gameObject3, 2f);
+				GameObject levelButton = GameObject.Find("levelBtn" + selectedLevel);
+				GameObject skipToken = Object.Instantiate(iconSkipToken);
+				skipToken.transform.parent = levelButton.transform;
+				skipToken.transform.localPosition = new Vector3(Random.Range(-0.2f, 0.2f), Random.Range(-0.2f, 0.2f), -1f);
+				skipToken.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(-30, 30));
+				skipToken.GetComponent<Animator>().SetTrigger("tokenAppear");
+				GameObject tokenIcon = GameObject.Find("skipTokenIcon" + skippedLevels);
+				tokenIcon.transform.parent = transform.parent;
+				tokenIcon.GetComponent<Animator>().SetTrigger("tokenDisappear");
+				StartCoroutine("skipTokenRise", tokenIcon);
+				Object.Destroy(tokenIcon, 2f);
 				_AC.playSound(_AC.skipUse);
 				StartCoroutine("moveLockTile");
 				skippedLevels++;
@@ -453,8 +453,8 @@ public class MenuController : MonoBehaviour
 						GameObject.Find("levelBtn" + selectedLevel).GetComponent<Animator>().SetBool("levelHighlighted", value: false);
 					}
 					levelSelectBackground.GetComponent<MeshRenderer>().material = levelGlowInactive;
-					ParticleSystem.EmissionModule emission2 = levelSelectBackground.GetComponent<ParticleSystem>().emission;
-					emission2.enabled = false;
+					ParticleSystem.EmissionModule emission = levelSelectBackground.GetComponent<ParticleSystem>().emission;
+					emission.enabled = false;
 				}
 				if (menuYpos == 11)
 				{
@@ -576,7 +576,7 @@ public class MenuController : MonoBehaviour
 			if (Screen.fullScreen)
 			{
 				Screen.fullScreen = false;
-				Screen.SetResolution(Mathf.FloorToInt((float)Screen.currentResolution.width * 0.8f), Mathf.FloorToInt((float)Screen.currentResolution.height * 0.8f), false);
+				Screen.SetResolution(Mathf.FloorToInt(Screen.currentResolution.width * 0.8f), Mathf.FloorToInt(Screen.currentResolution.height * 0.8f), false);
 			}
 			else
 			{
@@ -673,7 +673,7 @@ public class MenuController : MonoBehaviour
 			GameObject.Find("levelBtn" + selectedLevel).GetComponent<Animator>().SetBool("levelHighlighted", value: true);
 			GameObject.Find("levelBtn" + selectedLevel + "/LoopModeText").GetComponent<Animator>().SetInteger("LanguageChoice", languageChoice);
 		}
-		selectedLevelXTarget = (float)selectedLevel * 3.8f;
+		selectedLevelXTarget = selectedLevel * 3.8f;
 		buttonHeldTimer = Time.time + buttonHeldTimeout;
 		if (buttonHeldTimeout > 0.015f)
 		{
@@ -688,85 +688,85 @@ public class MenuController : MonoBehaviour
 
 	private void generateMainLevelList()
 	{
-		GameObject gameObject = Object.Instantiate(levelIconSpeedrun);
-		gameObject.name = "levelBtnSpeedrun";
-		gameObject.transform.SetParent(levelListHolder.transform);
-		gameObject.transform.position = new Vector3(-3.8f, 0f, 0f);
-		gameObject.transform.Find("LevelTimeText").GetComponent<TextMesh>().text = "Best time\n" + _GC.formatTime(_GC.playerStatsManager._currentStats.SpeedrunTotal);
-		bool flag = false;
+		GameObject speedrunButton = Object.Instantiate(levelIconSpeedrun);
+		speedrunButton.name = "levelBtnSpeedrun";
+		speedrunButton.transform.SetParent(levelListHolder.transform);
+		speedrunButton.transform.position = new Vector3(-3.8f, 0f, 0f);
+		speedrunButton.transform.Find("LevelTimeText").GetComponent<TextMesh>().text = "Best time\n" + _GC.formatTime(_GC.playerStatsManager._currentStats.SpeedrunTotal);
+		bool textColorSet = false;
 		for (int i = 0; i < ((!_GC.demoMode) ? _GC.levelList.Count : 25); i++)
 		{
-			GameObject gameObject2 = Object.Instantiate(levelIconTemplate);
-			gameObject2.name = "levelBtn" + i;
-			gameObject2.transform.SetParent(levelListHolder.transform);
-			gameObject2.transform.position = new Vector3((float)i * 3.8f, 0f, 0f);
+			GameObject levelButton = Object.Instantiate(levelIconTemplate);
+			levelButton.name = "levelBtn" + i;
+			levelButton.transform.SetParent(levelListHolder.transform);
+			levelButton.transform.position = new Vector3(i * 3.8f, 0f, 0f);
 			if (i == 24 || i == 49 || i == 74 || i == 99)
 			{
-				gameObject2.transform.Find("roundBlackBox").GetComponent<SpriteRenderer>().sprite = levelIconRed;
+				levelButton.transform.Find("roundBlackBox").GetComponent<SpriteRenderer>().sprite = levelIconRed;
 			}
 			if (i > 99)
 			{
-				gameObject2.transform.Find("roundBlackBox").GetComponent<SpriteRenderer>().sprite = levelIconRainbow;
+				levelButton.transform.Find("roundBlackBox").GetComponent<SpriteRenderer>().sprite = levelIconRainbow;
 			}
-			gameObject2.transform.Find("LevelTimeText").GetComponent<TextMesh>().text = "Best time\n" + _GC.formatTime(_GC.playerStatsManager.getLevelTime(i));
-			TextMesh componentInChildren = gameObject2.GetComponentInChildren<TextMesh>();
-			if (!flag)
+			levelButton.transform.Find("LevelTimeText").GetComponent<TextMesh>().text = "Best time\n" + _GC.formatTime(_GC.playerStatsManager.getLevelTime(i));
+			TextMesh levelNumberText = levelButton.GetComponentInChildren<TextMesh>();
+			if (!textColorSet)
 			{
-				componentInChildren.GetComponent<MeshRenderer>().sharedMaterials[0].color = Color.white;
-				flag = true;
+				levelNumberText.GetComponent<MeshRenderer>().sharedMaterials[0].color = Color.white;
+				textColorSet = true;
 			}
-			Animator[] componentsInChildren = gameObject2.GetComponentsInChildren<Animator>();
+			Animator[] buttonAnimators = levelButton.GetComponentsInChildren<Animator>();
 			if (_GC.playerStatsManager.getStatInt(_GC.playerStatsManager._currentStats.LevelTimesMedal, i) == 1)
 			{
-				componentsInChildren[1].SetInteger("medalColor", 1);
+				buttonAnimators[1].SetInteger("medalColor", 1);
 			}
 			else if (_GC.playerStatsManager.getStatInt(_GC.playerStatsManager._currentStats.LevelTimesMedal, i) == 2)
 			{
-				componentsInChildren[1].SetInteger("medalColor", 2);
+				buttonAnimators[1].SetInteger("medalColor", 2);
 			}
 			if (_GC.playerStatsManager.getStatInt(_GC.playerStatsManager._currentStats.LevelRotationsMedal, i) == 1)
 			{
-				componentsInChildren[2].SetInteger("medalColor", 1);
+				buttonAnimators[2].SetInteger("medalColor", 1);
 			}
 			if (_GC.playerStatsManager.getCollectibleStat(i) == 1)
 			{
-				GameObject gameObject3 = Object.Instantiate(menuCollectibleIcon);
-				gameObject3.transform.parent = gameObject2.transform;
-				gameObject3.transform.localPosition = new Vector3(0f, 1.3f, 1f);
-				gameObject3.transform.localScale = Vector3.one * 0.65f;
+				GameObject collectibleIcon = Object.Instantiate(menuCollectibleIcon);
+				collectibleIcon.transform.parent = levelButton.transform;
+				collectibleIcon.transform.localPosition = new Vector3(0f, 1.3f, 1f);
+				collectibleIcon.transform.localScale = Vector3.one * 0.65f;
 			}
 			if (_GC.playerStatsManager.getLevelTime(i) == 0f && i <= currentMaxLevel - 1 && i < 99)
 			{
-				GameObject gameObject4 = Object.Instantiate(iconSkipToken);
-				gameObject4.name = "skipToken" + skippedLevels;
-				gameObject4.transform.parent = gameObject2.transform;
-				gameObject4.transform.localPosition = new Vector3(Random.Range(-0.2f, 0.2f), Random.Range(-0.2f, 0.2f), -1f);
-				gameObject4.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(-30, 30));
+				GameObject skipToken = Object.Instantiate(iconSkipToken);
+				skipToken.name = "skipToken" + skippedLevels;
+				skipToken.transform.parent = levelButton.transform;
+				skipToken.transform.localPosition = new Vector3(Random.Range(-0.2f, 0.2f), Random.Range(-0.2f, 0.2f), -1f);
+				skipToken.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(-30, 30));
 				skippedLevels++;
 			}
-			if ((bool)lockTileObject && i == currentMaxLevel + 1 && currentMaxLevel <= 99)
+			if (lockTileObject && i == currentMaxLevel + 1 && currentMaxLevel <= 99)
 			{
-				GameObject.Find("lockTile").transform.position = gameObject2.transform.position + new Vector3(0f, 0f, -1f);
+				GameObject.Find("lockTile").transform.position = levelButton.transform.position + new Vector3(0f, 0f, -1f);
 			}
-			int num = _GC.playerStatsManager.collectibleCount();
-			if (i - 99 > num)
+			int collectiblesFound = _GC.playerStatsManager.collectibleCount();
+			if (i - 99 > collectiblesFound)
 			{
-				GameObject gameObject5 = Object.Instantiate(menuCollectibleIcon);
-				gameObject5.transform.parent = gameObject2.transform;
-				gameObject5.transform.position = Vector3.zero;
-				gameObject5.transform.localPosition = Vector3.back;
-				gameObject5.transform.localScale = Vector3.one * 1.25f;
+				GameObject collectibleLock = Object.Instantiate(menuCollectibleIcon);
+				collectibleLock.transform.parent = levelButton.transform;
+				collectibleLock.transform.position = Vector3.zero;
+				collectibleLock.transform.localPosition = Vector3.back;
+				collectibleLock.transform.localScale = Vector3.one * 1.25f;
 			}
 			if (i > currentMaxLevel)
 			{
-				componentInChildren.color = new Color(0.5f, 0.5f, 0.5f);
+				levelNumberText.color = new Color(0.5f, 0.5f, 0.5f);
 			}
-			string text = i.ToString();
-			if (text.Length == 1)
+			string levelNumber = i.ToString();
+			if (levelNumber.Length == 1)
 			{
-				text = "0" + text;
+				levelNumber = "0" + levelNumber;
 			}
-			componentInChildren.text = text;
+			levelNumberText.text = levelNumber;
 		}
 		tempLevelNum = -1;
 		updateLevelListPosition(_GC.playerStatsManager._currentStats.CurrentLevel);
@@ -775,12 +775,12 @@ public class MenuController : MonoBehaviour
 		resetStatsAnim = false;
 		for (int j = skippedLevels; j < 5; j++)
 		{
-			GameObject gameObject6 = Object.Instantiate(iconSkipToken);
-			gameObject6.name = "skipTokenIcon" + j;
-			gameObject6.transform.parent = skipTokenText.transform;
-			gameObject6.transform.localPosition = new Vector3(0.5f - 0.3f * (float)j, 0.75f, 0.15f * (float)j);
-			gameObject6.transform.localScale = Vector3.one * 0.5f;
-			gameObject6.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(-10, 10));
+			GameObject tokenIcon = Object.Instantiate(iconSkipToken);
+			tokenIcon.name = "skipTokenIcon" + j;
+			tokenIcon.transform.parent = skipTokenText.transform;
+			tokenIcon.transform.localPosition = new Vector3(0.5f - 0.3f * j, 0.75f, 0.15f * j);
+			tokenIcon.transform.localScale = Vector3.one * 0.5f;
+			tokenIcon.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(-10, 10));
 		}
 		_AC.playMusic(_AC.titleTheme, 1f, lockTime: true);
 		_GC.mainMenuActive = true;
@@ -854,12 +854,12 @@ public class MenuController : MonoBehaviour
 
 	private void moveAudioSlider(int i)
 	{
-		audioLevelTick.transform.localPosition = new Vector3((float)i * 0.385999989f - 0.065f, -1.5f, 20f);
+		audioLevelTick.transform.localPosition = new Vector3(i * 0.385999989f - 0.065f, -1.5f, 20f);
 	}
 
 	private void moveSFXSlider(int i)
 	{
-		sfxLevelTick.transform.localPosition = new Vector3((float)i * 0.385999989f - 0.065f, 0f, 20f);
+		sfxLevelTick.transform.localPosition = new Vector3(i * 0.385999989f - 0.065f, 0f, 20f);
 	}
 
 	private void setColorblindDisplay()
@@ -907,7 +907,7 @@ public class MenuController : MonoBehaviour
 	{
 		GameObject.Find("MenuAnimation").GetComponent<Animator>().SetInteger("LanguageChoice", languageChoice);
 		GameObject.Find("MenuLanguage").GetComponent<Animator>().SetInteger("LanguageChoice", languageChoice);
-		if ((bool)GameObject.Find("levelBtn" + selectedLevel + "/LoopModeText"))
+		if (GameObject.Find("levelBtn" + selectedLevel + "/LoopModeText"))
 		{
 			GameObject.Find("levelBtn" + selectedLevel + "/LoopModeText").GetComponent<Animator>().SetInteger("LanguageChoice", languageChoice);
 		}
