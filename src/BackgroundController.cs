@@ -35,12 +35,12 @@ public class BackgroundController : MonoBehaviour {
         backgroundTile.transform.position -= new Vector3(fieldWidth / 2f, fieldHeight / 2f, 0f);
 
         //set secondary color
-        GameObject gradient = (GameObject)Instantiate(whiteGradient, new Vector3(17.5f * (Random.Range(0f, 1f) > 0.5 ? 1f:-1f), 10 * (Random.Range(0f, 1f) > 0.5 ? 1 : -1), 30), Quaternion.identity);
+        GameObject gradient = Instantiate(whiteGradient, new Vector3(17.5f * (Random.Range(0f, 1f) > 0.5 ? 1f:-1f), 10 * (Random.Range(0f, 1f) > 0.5 ? 1 : -1), 30), Quaternion.identity);
         gradient.transform.parent = this.transform;
         gradient.GetComponent<SpriteRenderer>().color = secondary;
 
         if (Random.Range(0f, 1f) > 0.1f) {
-            GameObject gradient2 = (GameObject)Instantiate(whiteGradient, new Vector3(17.5f * (Random.Range(0f, 1f) > 0.5 ? 1f : -1f), 10 * (Random.Range(0f, 1f) > 0.5 ? 1 : -1), 30), Quaternion.identity);
+            GameObject gradient2 = Instantiate(whiteGradient, new Vector3(17.5f * (Random.Range(0f, 1f) > 0.5 ? 1f : -1f), 10 * (Random.Range(0f, 1f) > 0.5 ? 1 : -1), 30), Quaternion.identity);
             if (gradient.transform.position == gradient2.transform.position) {
                 gradient2.transform.position = new Vector3(gradient.transform.position.x * -1f, gradient.transform.position.y * -1f, 30);
             }
@@ -63,14 +63,14 @@ public class BackgroundController : MonoBehaviour {
         float rows = Mathf.Ceil(fieldHeight / hexHeight);
         float columns = Mathf.Ceil(fieldWidth / hexWidth);
 
-        Vector3[] vertices = new Vector3[(int)Mathf.RoundToInt(rows) * (int)Mathf.RoundToInt(columns) * 3];
+        Vector3[] vertices = new Vector3[Mathf.RoundToInt(rows) * Mathf.RoundToInt(columns) * 3];
         int[] triangles = new int[vertices.Length * 3];
         Color[] colors = new Color[vertices.Length];
 
         for (int i = 0; i < rows; i++) {
             for (int j = 0; j < columns; j++) {
                 int flip = (j%2==0?-1:1);
-                int index = (i * (int)Mathf.RoundToInt(columns) + j) * 3;
+                int index = (i * Mathf.RoundToInt(columns) + j) * 3;
 
                 Vector3 origin = new Vector3(j * hexWidth, i * hexHeight, 0);
                 origin += new Vector3(Random.Range(-jiggleAmount, jiggleAmount), Random.Range(-jiggleAmount, jiggleAmount), 0);
@@ -81,7 +81,7 @@ public class BackgroundController : MonoBehaviour {
 
                 Color color = primary;
                 if (flip == 1) {
-                    float sinVal = Mathf.Sin(((Time.time + timeOffset) - ((float)j / (float)columns) * 20f + ((float)i / (float)rows) * 20f) / 10f);
+                    float sinVal = Mathf.Sin(((Time.time + timeOffset) - (j / columns) * 20f + (i / rows) * 20f) / 10f);
                     if (sinVal > 0.7f) {
                         color.r += sinVal - 0.7f;
                         color.g += sinVal - 0.7f;

@@ -374,7 +374,7 @@ public class Boss2Controller: MonoBehaviour {
 		GameObject playerGoalGO = GameObject.Find("PlayerGoal");
 		playerGoalGO.transform.position = transform.position;
 
-		GameObject goalShineGO = (GameObject)Instantiate(goalShine);
+		GameObject goalShineGO = Instantiate(goalShine);
 		goalShineGO.transform.parent = playerGoalGO.transform;
 		goalShineGO.transform.localPosition = Vector3.zero;
 

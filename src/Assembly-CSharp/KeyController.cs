@@ -13,7 +13,7 @@ public class KeyController : MonoBehaviour
 		this.keySprite = base.transform.Find("KeySprite").gameObject;
 		this.keyGlow = base.transform.Find("KeyGlow").gameObject;
 		this.unused = true;
-		this.keySprite.transform.eulerAngles += new Vector3(0f, 0f, (float)UnityEngine.Random.Range(0, 180));
+		this.keySprite.transform.eulerAngles += new Vector3(0f, 0f, UnityEngine.Random.Range(0, 180));
 	}
 
 	private void FixedUpdate()
@@ -56,6 +56,5 @@ public class KeyController : MonoBehaviour
 		}
 		UnityEngine.Object.Destroy(this.keyGlow);
 		UnityEngine.Object.Destroy(base.gameObject, 5f);
-		yield break;
 	}
 }

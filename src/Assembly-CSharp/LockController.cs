@@ -39,6 +39,5 @@ public class LockController : MonoBehaviour
 		base.transform.GetComponent<SpriteRenderer>().enabled = false;
 		base.transform.GetComponent<HazardBlock>().isMoving = false;
 		UnityEngine.Object.Destroy(base.gameObject);
-		yield break;
 	}
 }

@@ -490,7 +490,6 @@ public class SteamIntegration : MonoBehaviour
             string json = JsonUtility.ToJson(stats);
             Debug.Log("Writing to file: " + json);
 
-            var storage = Client.Instance.RemoteStorage;
             Client.Instance.RemoteStorage.WriteString(steamFilename, Encrypt(json));
         }
     }
@@ -518,7 +517,7 @@ public class SteamIntegration : MonoBehaviour
             else
             {
                 Debug.Log("Steam file not found, creating!");
-                var file = storage.CreateFile(steamFilename);
+                storage.CreateFile(steamFilename);
 
                 //This will push the current level-based data to Steam, populating the new save file
                 Debug.Log("Writing these stats to Steam file: " + JsonUtility.ToJson(_GC.playerStatsManager._currentStats));

@@ -32,7 +32,7 @@ public class DumbProjectileController : MonoBehaviour
         particleSprite = this.transform.Find("ProjectileSprite");
 
         ParticleSystem fire = GetComponentInChildren<ParticleSystem>();
-        if (_GC.instance && global::_GC.instance.colorBlindMode)
+        if (_GC.instance && _GC.instance.colorBlindMode)
         {
             Renderer ParticleRenderer = fire.GetComponent<Renderer>();
             ParticleRenderer.material = this._GC.CB_blackParticle;
@@ -76,7 +76,7 @@ public class DumbProjectileController : MonoBehaviour
         tempPower.transform.parent = this.transform.parent;
         
 
-        if (_GC.instance && global::_GC.instance.colorBlindMode)
+        if (_GC.instance && _GC.instance.colorBlindMode)
         {
             var fireTemp = tempPower.GetComponentInChildren<ParticleSystem>();
             Renderer ParticleRenderer = fireTemp.GetComponent<Renderer>();

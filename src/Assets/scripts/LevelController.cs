@@ -335,7 +335,7 @@ public class LevelController : MonoBehaviour
             }
 
             //player object spawning
-            player = (GameObject)Instantiate(playerObject, GameObject.FindWithTag("PlayerStart").transform.position + Vector3.back * 5, Quaternion.identity);
+            player = Instantiate(playerObject, GameObject.FindWithTag("PlayerStart").transform.position + Vector3.back * 5, Quaternion.identity);
             player.transform.parent = GameObject.FindWithTag("GameController").transform;
             player.GetComponentInChildren<SpriteRenderer>().enabled = false;
             playerScript = player.GetComponent<PlayerController>();
@@ -750,7 +750,7 @@ public class LevelController : MonoBehaviour
             {
                 if (currentLevel != 24 && currentLevel != 49 && currentLevel != 74 && currentLevel != 99)
                 {
-                    GameObject playerGhost = (GameObject)Instantiate(ghostObject, playerScript.transform.position, Quaternion.identity);
+                    GameObject playerGhost = Instantiate(ghostObject, playerScript.transform.position, Quaternion.identity);
                     playerGhost.transform.parent = this.transform;
                     playerGhost.GetComponent<ghostController>().setGhostMovement(playerMovementPlaybackRaw.Split(","[0]));
                 }

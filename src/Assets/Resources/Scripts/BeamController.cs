@@ -222,7 +222,7 @@ public class BeamController : MonoBehaviour
                 break;
         }
 
-        GameObject curTile = (GameObject)Instantiate(beamTileBG, transform.position + new Vector3(0, 0, 0.1f), Quaternion.identity);
+        GameObject curTile = Instantiate(beamTileBG, transform.position + new Vector3(0, 0, 0.1f), Quaternion.identity);
         curTile.transform.parent = transform;
 
         MeshRenderer curTileMesh;
@@ -334,13 +334,9 @@ public class BeamController : MonoBehaviour
                 Debug.LogError(transform.name + " hit2 says: You messed up");
             }
 
-            RaycastHit2D rHit1alt = rHit1;
-            RaycastHit2D rHit2alt = rHit2;
-
-
             //BEAM VISUAL
             bool visibility = true;
-            if (!rHit1alt && !rHit2alt)
+            if (!rHit1 && !rHit2)
             {
                 visibility = false;
             }
@@ -348,13 +344,13 @@ public class BeamController : MonoBehaviour
             {
                 float measureDistance;
 
-                if (!rHit1alt || rHit2alt && rHit1alt.distance >= rHit2alt.distance)
+                if (!rHit1 || rHit2 && rHit1.distance >= rHit2.distance)
                 {
-                    measureDistance = rHit2alt.distance;
+                    measureDistance = rHit2.distance;
                 }
                 else
                 {
-                    measureDistance = rHit1alt.distance;
+                    measureDistance = rHit1.distance;
                 }
 
                 beamVisual.GetComponent<MeshRenderer>().enabled = true;
@@ -408,13 +404,13 @@ public class BeamController : MonoBehaviour
 
             //BEAM HIT MECHANICS
             RaycastHit2D rHit3;
-            if (!rHit1alt || rHit2alt && rHit1alt.distance >= rHit2alt.distance)
+            if (!rHit1 || rHit2 && rHit1.distance >= rHit2.distance)
             {
-                rHit3 = rHit2alt;
+                rHit3 = rHit2;
             }
             else
             {
-                rHit3 = rHit1alt;
+                rHit3 = rHit1;
             }
 
             if (rHit3 && rHit3.transform.gameObject.tag == "Player")
