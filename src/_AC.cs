@@ -61,7 +61,6 @@ public class _AC : MonoBehaviour
 						bonusBlueBeam,		bonusGreenBeam,		bonusRedBeam,		bonusYellowBeam;
 	
 	//We use two AudioSources for the Music which we can crossfade between
-	private AudioSource[] soundLoopSourcesPlaceholderUnused;
 	private AudioSource[] musicSources;
 	private AudioSource sfxSource;
 	private int activeMusicSourceIndex;

@@ -284,7 +284,7 @@ public class LevelController : MonoBehaviour
             }
             else if (_GC.levelFirstLoad) //speedrun mode
             {
-                float level = _GC.playerStatsManager.getSpeedrunPaceTime(_GC.playerStatsManager._currentStats.CurrentLevel);
+                float paceTime = _GC.playerStatsManager.getSpeedrunPaceTime(_GC.playerStatsManager._currentStats.CurrentLevel);
                 if (GameObject.Find("textPB").GetComponent<TextMesh>().text == "(PB)")
                 {
                     GameObject.Find("textPB").GetComponent<TextMesh>().text = string.Empty;
@@ -293,10 +293,10 @@ public class LevelController : MonoBehaviour
                 {
                     GameObject.Find("textPB").GetComponent<TextMesh>().text = (_GC.playerStatsManager._currentStats.CurrentLevel < 10 ? "0" + _GC.playerStatsManager._currentStats.CurrentLevel: _GC.playerStatsManager._currentStats.CurrentLevel.ToString()) +"/"+(_GC.demoMode ? "24":"99");
                 }
-                if (level != 0 && _GC.playerStatsManager._currentStats.CurrentLevel != 0)
+                if (paceTime != 0 && _GC.playerStatsManager._currentStats.CurrentLevel != 0)
                 {
-                    rotationText.text = (_GC.speedrunTime - level).ToString("F3");
-                    if (_GC.speedrunTime > level)
+                    rotationText.text = (_GC.speedrunTime - paceTime).ToString("F3");
+                    if (_GC.speedrunTime > paceTime)
                     {
                         rotateTextMaterial.color = redTextColor;
                     }
@@ -585,13 +585,13 @@ public class LevelController : MonoBehaviour
                 
                 if(gameActive)
                 {
-                    float minVal = Time.time - _GC.levelTimer;
-                    float val = _GC.speedrunTime + minVal;
+                    float levelTime = Time.time - _GC.levelTimer;
+                    float runTime = _GC.speedrunTime + levelTime;
 
 
-                    string hours = (val > 3600f) ? Mathf.Floor(val / 3600) + ":":string.Empty;
-                    string minutes = (val > 60) ? Mathf.Floor((val%3600)/60) + ":":string.Empty;
-                    string seconds = (val > 3600) ? (val%60).ToString("F2"):(val%60).ToString("F3");
+                    string hours = (runTime > 3600f) ? Mathf.Floor(runTime / 3600) + ":":string.Empty;
+                    string minutes = (runTime > 60) ? Mathf.Floor((runTime%3600)/60) + ":":string.Empty;
+                    string seconds = (runTime > 3600) ? (runTime%60).ToString("F2"):(runTime%60).ToString("F3");
 
                     if(hours != string.Empty && minutes.Length == 2)
                     {
@@ -601,7 +601,7 @@ public class LevelController : MonoBehaviour
                     {
                         minutes = "0"+ minutes;
                     }
-                    if(val % 60 < 10)
+                    if(runTime % 60 < 10)
                     {
                         seconds = "0"+seconds;
                     }

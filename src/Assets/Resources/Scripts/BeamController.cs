@@ -95,38 +95,38 @@ public class BeamController : MonoBehaviour
 
         //Beam mesh generation
         Vector3 beamVisualSpawn;
-        Quaternion quat1;
-        Quaternion quat2;
+        Quaternion beamVisualRotation;
+        Quaternion particleRotation;
         switch (beamDirection.ToString())
         {
             case "up":
                 beamVisualSpawn = new Vector3(0, 0.51f, 0);
-                quat1 = Quaternion.Euler(0, 0, 90);
-                quat2 = Quaternion.Euler(0, 0, 0);
+                beamVisualRotation = Quaternion.Euler(0, 0, 90);
+                particleRotation = Quaternion.Euler(0, 0, 0);
                 break;
             case "right":
                 beamVisualSpawn = new Vector3(0.51f, 0, 0);
-                quat1 = Quaternion.Euler(0, 0, 0);
-                quat2 = Quaternion.Euler(0, 0, 270);
+                beamVisualRotation = Quaternion.Euler(0, 0, 0);
+                particleRotation = Quaternion.Euler(0, 0, 270);
                 break;
             case "down":
                 beamVisualSpawn = new Vector3(0, -0.51f, 0);
-                quat1 = Quaternion.Euler(0, 0, 270);
-                quat2 = Quaternion.Euler(0, 0, 180);
+                beamVisualRotation = Quaternion.Euler(0, 0, 270);
+                particleRotation = Quaternion.Euler(0, 0, 180);
                 break;
             case "left":
                 beamVisualSpawn = new Vector3(-0.51f, 0, 0);
-                quat1 = Quaternion.Euler(0, 0, 180);
-                quat2 = Quaternion.Euler(0, 0, 90);
+                beamVisualRotation = Quaternion.Euler(0, 0, 180);
+                particleRotation = Quaternion.Euler(0, 0, 90);
                 break;
             default:
                 beamVisualSpawn = new Vector3(0, 0.51f, 0);
-                quat1 = Quaternion.Euler(0, 0, 90);
-                quat2 = Quaternion.Euler(0, 0, 0);
+                beamVisualRotation = Quaternion.Euler(0, 0, 90);
+                particleRotation = Quaternion.Euler(0, 0, 0);
                 break;
         }
 
-        beamVisual = Instantiate(beamObject, transform.position + beamVisualSpawn, quat1);
+        beamVisual = Instantiate(beamObject, transform.position + beamVisualSpawn, beamVisualRotation);
         beamVisual.transform.parent = transform;
 
         beamMesh = beamVisual.GetComponent<MeshRenderer>();
@@ -134,9 +134,9 @@ public class BeamController : MonoBehaviour
         beamMesh.enabled = false;
 
         //particles
-        particleStart = Instantiate(beamParticleStart, transform.position + beamVisualSpawn - new Vector3(0, 0, 4), quat2);
-        particleMid = Instantiate(beamParticleMiddle, transform.position, quat2);
-        particleEnd = Instantiate(beamParticleEnd, transform.position, quat2);
+        particleStart = Instantiate(beamParticleStart, transform.position + beamVisualSpawn - new Vector3(0, 0, 4), particleRotation);
+        particleMid = Instantiate(beamParticleMiddle, transform.position, particleRotation);
+        particleEnd = Instantiate(beamParticleEnd, transform.position, particleRotation);
 
         particleStart.transform.parent = transform;
         particleMid.transform.parent = transform;
@@ -403,19 +403,19 @@ public class BeamController : MonoBehaviour
             }
 
             //BEAM HIT MECHANICS
-            RaycastHit2D rHit3;
+            RaycastHit2D nearerHit;
             if (!rHit1 || rHit2 && rHit1.distance >= rHit2.distance)
             {
-                rHit3 = rHit2;
+                nearerHit = rHit2;
             }
             else
             {
-                rHit3 = rHit1;
+                nearerHit = rHit1;
             }
 
-            if (rHit3 && rHit3.transform.gameObject.tag == "Player")
+            if (nearerHit && nearerHit.transform.gameObject.tag == "Player")
             {
-                PlayerController playerScript = rHit3.transform.gameObject.GetComponent<PlayerController>();
+                PlayerController playerScript = nearerHit.transform.gameObject.GetComponent<PlayerController>();
 
                 if (playerScript.GetComponent<Animator>().GetBool("playerLeftWall") || playerScript.GetComponent<Animator>().GetBool("playerRightWall"))
                 {
@@ -485,7 +485,7 @@ public class BeamController : MonoBehaviour
                     }
 
 
-                    playerObject = rHit3.transform.gameObject;
+                    playerObject = nearerHit.transform.gameObject;
                     hittingPlayer = true;
                 }
 
