@@ -1,4 +1,4 @@
-// Job 16: the bosses of levels 24/49/74/99, built with their named parts in the plain level layout.
+// The bosses of levels 24/49/74/99, built with their named parts in the plain level layout.
 using System;
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Level elements (job 15) and the achievement trackers (job 17), each built into a plain level with the
+// Level elements and the achievement trackers, each built into a plain level with the
 // objects, children and fields its script looks up.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Level play (jobs 3, 4, 5, 12, 17, 20) and the edge colour rules, on the example's plain levels
+// Level play and the edge colour rules, on the example's plain levels
 // (gray floor, a 1x1 block at x=6 coloured by level % 4, level 0 red; the goal at x=12).
 using System.IO;
 using System.Linq;

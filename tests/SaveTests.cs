@@ -1,4 +1,4 @@
-// Jobs 9 (achievements), 10 (Steam), 11 (save files), 13 (audio) and the rules of medals, stats and achievements.
+// Achievements, Steam, the save files, audio and the rules of medals, stats and achievements.
 using System;
 using System.Globalization;
 using System.IO;
