@@ -159,7 +159,7 @@ public class Boss3Controller : MonoBehaviour {
 			yield return new WaitForSeconds (Random.Range (2f, 2.5f));
 			followPlayer = false;
 			spriteTighten = true;
-			GameObject bossChargeAttackGO = Instantiate (bossChargeParticles) as GameObject;
+			GameObject bossChargeAttackGO = Instantiate (bossChargeParticles);
 			bossChargeAttackGO.transform.parent = transform;
 			bossChargeAttackGO.transform.localPosition = new Vector3 (0, 0, 2);
 			Destroy (bossChargeAttackGO, 2.25f);
@@ -231,7 +231,7 @@ public class Boss3Controller : MonoBehaviour {
 		_ACH.UnlockAchievement (_ACH.AchievementKey.SNIPED);
 		_AC.modifyIntensity (-100);
 		_AC.playMusic (_AC.bossMusicCalm, 5f, true);
-		GameObject bossDefeatParticlesGO = Instantiate (bossDefeatParticles) as GameObject;
+		GameObject bossDefeatParticlesGO = Instantiate (bossDefeatParticles);
 		bossDefeatParticlesGO.transform.parent = transform;
 		bossDefeatParticlesGO.transform.localPosition = new Vector3 (0, 0, -4);
 		ParticleSystem explosionParticles = bossDefeatParticlesGO.GetComponent <ParticleSystem> ();
@@ -272,7 +272,7 @@ public class Boss3Controller : MonoBehaviour {
 		transform.position = new Vector3 (0, transform.position.y, 0);
 		GameObject playerGoalGO = GameObject.Find ("PlayerGoal");
 		playerGoalGO.transform.position = transform.position;
-		GameObject goalShineGO = Instantiate (goalShine) as GameObject;
+		GameObject goalShineGO = Instantiate (goalShine);
 		goalShineGO.transform.parent = playerGoalGO.transform;
 		goalShineGO.transform.localPosition = Vector3.zero;
 		while (playerGoalGO.transform.position.y > 3.5f) {
@@ -283,7 +283,7 @@ public class Boss3Controller : MonoBehaviour {
 	}
 
 	private void generateBossHitParticles (string c, int r) {
-		GameObject bossHitParticlesGO = Instantiate (bossHitParticles) as GameObject;
+		GameObject bossHitParticlesGO = Instantiate (bossHitParticles);
 		bossHitParticlesGO.transform.position = transform.position;
 		bossHitParticlesGO.transform.eulerAngles = new Vector3 (r, 90, 0);
 		Renderer bossHitParticlesGOR = bossHitParticlesGO.GetComponent<Renderer> ();
