@@ -10,8 +10,8 @@ public class KeyController : MonoBehaviour
 
 	private void Start()
 	{
-		this.keySprite = base.transform.Find("KeySprite").gameObject;
-		this.keyGlow = base.transform.Find("KeyGlow").gameObject;
+		this.keySprite = transform.Find("KeySprite").gameObject;
+		this.keyGlow = transform.Find("KeyGlow").gameObject;
 		this.unused = true;
 		this.keySprite.transform.eulerAngles += new Vector3(0f, 0f, UnityEngine.Random.Range(0, 180));
 	}
@@ -30,23 +30,23 @@ public class KeyController : MonoBehaviour
 
 	public void destroyObject()
 	{
-		base.transform.GetComponent<BoxCollider2D>().enabled = false;
+		transform.GetComponent<BoxCollider2D>().enabled = false;
 		this.unused = false;
 		this.keyGlow.transform.localScale = new Vector3(4f, 4f, 1f);
-		UnityEngine.Object.Destroy(this.keySprite);
-		base.StartCoroutine("destroyAnim");
+		Destroy(this.keySprite);
+		StartCoroutine("destroyAnim");
 	}
 
 	private IEnumerator destroyAnim()
 	{
-		ParticleSystem particleSystems = base.transform.GetComponentInChildren<ParticleSystem>();
-		ParticleSystem.EmissionModule tempEmission = particleSystems.emission;
+		ParticleSystem keyParticles = transform.GetComponentInChildren<ParticleSystem>();
+		ParticleSystem.EmissionModule tempEmission = keyParticles.emission;
 		tempEmission.rateOverTime = new ParticleSystem.MinMaxCurve(300f);
 		for (int i = 0; i < 6; i++)
 		{
 			yield return new WaitForFixedUpdate();
 		}
-		tempEmission = particleSystems.emission;
+		tempEmission = keyParticles.emission;
 		tempEmission.rateOverTime = new ParticleSystem.MinMaxCurve(0f);
 		while (this.keyGlow.transform.localScale.x > 0.2f)
 		{
@@ -54,7 +54,7 @@ public class KeyController : MonoBehaviour
 			this.keyGlow.transform.localScale = new Vector3(newSize, newSize, 1f);
 			yield return new WaitForFixedUpdate();
 		}
-		UnityEngine.Object.Destroy(this.keyGlow);
-		UnityEngine.Object.Destroy(base.gameObject, 5f);
+		Destroy(this.keyGlow);
+		Destroy(gameObject, 5f);
 	}
 }

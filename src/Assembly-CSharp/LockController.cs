@@ -10,34 +10,34 @@ public class LockController : MonoBehaviour
 	public void Start()
 	{
 		this._AC = _AC.instance;
-		this.whiteSquareSprite = base.transform.Find("whiteSquare").GetComponent<SpriteRenderer>();
+		this.whiteSquareSprite = transform.Find("whiteSquare").GetComponent<SpriteRenderer>();
 		this.whiteSquareSprite.color = new Color(1f, 1f, 1f, 0f);
-		Vector3 position = base.transform.position;
-		base.transform.position = new Vector3(Mathf.Round(position.x * 2f) / 2f, Mathf.Round(position.y * 2f) / 2f, Mathf.Round(position.z * 2f) / 2f);
+		Vector3 position = transform.position;
+		transform.position = new Vector3(Mathf.Round(position.x * 2f) / 2f, Mathf.Round(position.y * 2f) / 2f, Mathf.Round(position.z * 2f) / 2f);
 	}
 
 	public void unlock()
 	{
-		base.StartCoroutine("destroyLock");
+		StartCoroutine("destroyLock");
 	}
 
 	private IEnumerator destroyLock()
 	{
-		base.transform.GetComponent<BoxCollider2D>().enabled = false;
+		transform.GetComponent<BoxCollider2D>().enabled = false;
 		yield return new WaitForSeconds(UnityEngine.Random.Range(0.05f, 0.35f));
 		if (this._AC.unlockAudioCount < 15)
 		{
 			this._AC.unlockAudioCount += 3;
 			this._AC.playSound(this._AC.keyUnlock);
 		}
-		while (base.transform.localScale.x > 0f)
+		while (transform.localScale.x > 0f)
 		{
-			base.transform.localScale += new Vector3(-0.1f, 0.2f, 0f);
+			transform.localScale += new Vector3(-0.1f, 0.2f, 0f);
 			this.whiteSquareSprite.color += new Color(0f, 0f, 0f, 0.15f);
 			yield return new WaitForFixedUpdate();
 		}
-		base.transform.GetComponent<SpriteRenderer>().enabled = false;
-		base.transform.GetComponent<HazardBlock>().isMoving = false;
-		UnityEngine.Object.Destroy(base.gameObject);
+		transform.GetComponent<SpriteRenderer>().enabled = false;
+		transform.GetComponent<HazardBlock>().isMoving = false;
+		Destroy(gameObject);
 	}
 }

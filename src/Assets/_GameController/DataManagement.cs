@@ -419,7 +419,7 @@ public class SteamIntegration : MonoBehaviour
         {
             Debug.LogError("Error accessing Steam!");
         }
-        base.StartCoroutine("gatherPlayerData");
+        StartCoroutine("gatherPlayerData");
     }
     private IEnumerator gatherPlayerData()
     {
@@ -460,7 +460,7 @@ public class SteamIntegration : MonoBehaviour
             _GC.playerStatsManager.ResetAllStats();
         }
         Debug.Log("Current game data: " + JsonUtility.ToJson(_GC.playerStatsManager._currentStats));
-        base.StartCoroutine("populateLocalAchievements");
+        StartCoroutine("populateLocalAchievements");
         _GC.versionControl();
         _GC.playerStatsLoaded = true;
     }

@@ -69,7 +69,7 @@ public class WinScreenController : MonoBehaviour
                     tempStats += "\n";
                 }
 
-                base.StartCoroutine("scrollCredits");
+                StartCoroutine("scrollCredits");
             }
         }
         else
@@ -82,7 +82,7 @@ public class WinScreenController : MonoBehaviour
             {
                 tempStats = "Thanks for playing Color Jumper!\n\n";
             }
-            base.StartCoroutine("scrollCredits");
+            StartCoroutine("scrollCredits");
         }
         this._GC.loadCreditsOnly = false;
         tempStats += "Press any key to return";
