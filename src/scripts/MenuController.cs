@@ -134,7 +134,7 @@ public class MenuController : MonoBehaviour
 			if (currentMaxLevel > 99 || (_GC.demoMode && currentMaxLevel > 23))
 			{
 				currentMaxLevel = 99 + _GC.playerStatsManager.collectibleCount();
-				Object.Destroy(lockTileObject);
+				Destroy(lockTileObject);
 			}
 			clearLevelList();
 			generateMainLevelList();
@@ -236,7 +236,7 @@ public class MenuController : MonoBehaviour
 				_GC.playerStatsManager._currentStats.MaxLevel++;
 				_GC.playerStatsManager.UpdateStats();
 				GameObject levelButton = GameObject.Find("levelBtn" + selectedLevel);
-				GameObject skipToken = Object.Instantiate(iconSkipToken);
+				GameObject skipToken = Instantiate(iconSkipToken);
 				skipToken.transform.parent = levelButton.transform;
 				skipToken.transform.localPosition = new Vector3(Random.Range(-0.2f, 0.2f), Random.Range(-0.2f, 0.2f), -1f);
 				skipToken.transform.rotation = Quaternion.Euler(0f, 0f, Random.Range(-30, 30));
@@ -245,7 +245,7 @@ public class MenuController : MonoBehaviour
 				tokenIcon.transform.parent = transform.parent;
 				tokenIcon.GetComponent<Animator>().SetTrigger("tokenDisappear");
 				StartCoroutine("skipTokenRise", tokenIcon);
-				Object.Destroy(tokenIcon, 2f);
+				Destroy(tokenIcon, 2f);
 				_AC.playSound(_AC.skipUse);
 				StartCoroutine("moveLockTile");
 				skippedLevels++;
@@ -688,7 +688,7 @@ public class MenuController : MonoBehaviour
 
 	private void generateMainLevelList()
 	{
-		GameObject speedrunButton = Object.Instantiate(levelIconSpeedrun);
+		GameObject speedrunButton = Instantiate(levelIconSpeedrun);
 		speedrunButton.name = "levelBtnSpeedrun";
 		speedrunButton.transform.SetParent(levelListHolder.transform);
 		speedrunButton.transform.position = new Vector3(-3.8f, 0f, 0f);
@@ -696,7 +696,7 @@ public class MenuController : MonoBehaviour
 		bool textColorSet = false;
 		for (int i = 0; i < ((!_GC.demoMode) ? _GC.levelList.Count : 25); i++)
 		{
-			GameObject levelButton = Object.Instantiate(levelIconTemplate);
+			GameObject levelButton = Instantiate(levelIconTemplate);
 			levelButton.name = "levelBtn" + i;
 			levelButton.transform.SetParent(levelListHolder.transform);
 			levelButton.transform.position = new Vector3(i * 3.8f, 0f, 0f);
@@ -730,14 +730,14 @@ public class MenuController : MonoBehaviour
 			}
 			if (_GC.playerStatsManager.getCollectibleStat(i) == 1)
 			{
-				GameObject collectibleIcon = Object.Instantiate(menuCollectibleIcon);
+				GameObject collectibleIcon = Instantiate(menuCollectibleIcon);
 				collectibleIcon.transform.parent = levelButton.transform;
 				collectibleIcon.transform.localPosition = new Vector3(0f, 1.3f, 1f);
 				collectibleIcon.transform.localScale = Vector3.one * 0.65f;
 			}
 			if (_GC.playerStatsManager.getLevelTime(i) == 0f && i <= currentMaxLevel - 1 && i < 99)
 			{
-				GameObject skipToken = Object.Instantiate(iconSkipToken);
+				GameObject skipToken = Instantiate(iconSkipToken);
 				skipToken.name = "skipToken" + skippedLevels;
 				skipToken.transform.parent = levelButton.transform;
 				skipToken.transform.localPosition = new Vector3(Random.Range(-0.2f, 0.2f), Random.Range(-0.2f, 0.2f), -1f);
@@ -751,7 +751,7 @@ public class MenuController : MonoBehaviour
 			int collectiblesFound = _GC.playerStatsManager.collectibleCount();
 			if (i - 99 > collectiblesFound)
 			{
-				GameObject collectibleLock = Object.Instantiate(menuCollectibleIcon);
+				GameObject collectibleLock = Instantiate(menuCollectibleIcon);
 				collectibleLock.transform.parent = levelButton.transform;
 				collectibleLock.transform.position = Vector3.zero;
 				collectibleLock.transform.localPosition = Vector3.back;
@@ -775,7 +775,7 @@ public class MenuController : MonoBehaviour
 		resetStatsAnim = false;
 		for (int j = skippedLevels; j < 5; j++)
 		{
-			GameObject tokenIcon = Object.Instantiate(iconSkipToken);
+			GameObject tokenIcon = Instantiate(iconSkipToken);
 			tokenIcon.name = "skipTokenIcon" + j;
 			tokenIcon.transform.parent = skipTokenText.transform;
 			tokenIcon.transform.localPosition = new Vector3(0.5f - 0.3f * j, 0.75f, 0.15f * j);
